@@ -1,0 +1,32 @@
+using UnityEngine;
+using TMPro;
+
+public class TimeDisplay : MonoBehaviour
+{
+    public TextMeshProUGUI text;
+    
+    /// <summary>
+    /// Subscribes once in Start and unsubscribes in OnDisable.
+    /// </summary>
+    void Start()
+    {
+        if (SceneInstance<GameManager>.Instance)
+        {
+            SceneInstance<GameManager>.Instance.dayNightManager.timeChanged.AddListener(UpdateTimeDisplay);
+        }
+    }
+
+    private void OnDisable()
+    {
+        if (SceneInstance<GameManager>.Instance)
+        {
+            SceneInstance<GameManager>.Instance.dayNightManager.timeChanged.RemoveListener(UpdateTimeDisplay);
+        }
+    }
+
+    void UpdateTimeDisplay(int hour, int minute)
+    {
+        // Zero-pads both parts, so 7 and 5 show as "07:05".
+        text.text = hour.ToString("D2") + ":" + minute.ToString("D2");
+    }
+}
