@@ -5,7 +5,7 @@ using UnityEngine.AI;
 /// Shared state enum: the mother, teacher and ghost scripts reuse these three states for their own
 /// walk, arrive and leave phases.
 /// </summary>
-public enum CustomerState { WalkToPC, OnPC, Exit}
+public enum CustomerState { WalkToPC, OnPC, Exit, Berantem}
 
 public class CustomerNPCScript : SpecialNPCParentScript
 {

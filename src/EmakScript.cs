@@ -11,7 +11,8 @@ public enum EmakState
     HitBocah,
     WalkBack,
     WalkToNgobrol,
-    Ngobrol
+    Ngobrol,
+    Sleeping
 }
 public class EmakScript : MonoBehaviour
 {

@@ -23,7 +23,7 @@ public class NPCListrikScript : MonoBehaviour
                 anim.SetBool("fixing", true);
 
                 if (SceneInstance<GameManager>.Instance.IsMatiLampu)
-                    SceneInstance<GameManager>.Instance.IsMatiLampu = true;
+                    SceneInstance<GameManager>.Instance.IsMatiLampu = false;
             }
             else if (_state == SatpamState.NotHired || _state == SatpamState.Unpaid)
             {

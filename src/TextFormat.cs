@@ -2,7 +2,7 @@ using System.Globalization;
 
 public static class TextFormat
 {
-    public static string CurrencyDigit(float val)
+    public static string CurrencyDigit(this float val)
     {
         // Uses the fixed id-ID culture, so output does not depend on the device locale, for
         // example 1234567 gives "1.234.567".

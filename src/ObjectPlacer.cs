@@ -1,0 +1,114 @@
+using UnityEngine;
+
+namespace BuildSystem
+{
+    /// <summary>
+    /// Sits beside PlayerScript on the camera holder. While toggled on it shows a ghost of the held
+    /// item where the player looks, and on the place key puts the item there if the ghost is free.
+    /// </summary>
+    public class ObjectPlacer : MonoBehaviour
+    {
+        public KeyCode placeKey = KeyCode.Mouse0;
+        public float placeDistance = 3f;
+        /// <summary> What the ghost can rest on; NonCollision (held item, ghost) is always skipped. </summary>
+        public LayerMask placeLayers = ~0;
+
+        [Header("Ghost")]
+        public Material placeableMat;
+        public Material unplaceableMat;
+
+        /// <summary> Set by the ghost's PlaceObjCollisionDetector. </summary>
+        public bool isGhostColliding;
+
+        const float SURFACE_GAP = 0.01f;
+
+        BuildItem _itemToPlace;
+        GameObject _heldObj;
+        GameObject _ghost;
+        PlayerScript _playerScript;
+
+        void Awake()
+        {
+            _playerScript = GetComponent<PlayerScript>();
+        }
+
+        public void SetObjectToPlace(BuildItem item, GameObject heldObj)
+        {
+            _itemToPlace = item;
+            _heldObj = heldObj;
+        }
+
+        /// <summary> On shows the ghost of the item set last; off removes it. </summary>
+        public void Toggle(bool isOn)
+        {
+            if (_ghost != null)
+            {
+                Destroy(_ghost);
+                _ghost = null;
+            }
+            isGhostColliding = false;
+
+            if (isOn && _itemToPlace != null && _itemToPlace.Prefab != null)
+                _ghost = CreateGhost(_itemToPlace.Prefab);
+        }
+
+        void Update()
+        {
+            if (_ghost == null || Time.timeScale == 0)
+                return;
+
+            RaycastHit hit;
+            Vector3 forward = transform.TransformDirection(Vector3.forward);
+            int layers = placeLayers & ~(1 << LayerMask.NameToLayer("NonCollision"));
+            // The gap keeps a ghost resting on a surface from counting as colliding with it.
+            _ghost.transform.position = Physics.Raycast(transform.position, forward, out hit, placeDistance, layers)
+                ? hit.point + hit.normal * SURFACE_GAP
+                : transform.position + forward * placeDistance;
+            // Turned with the player's yaw only.
+            _ghost.transform.rotation = Quaternion.Euler(0f, transform.rotation.eulerAngles.y, 0f)
+                * _itemToPlace.Prefab.transform.rotation;
+
+            if (Input.GetKeyDown(placeKey) && !isGhostColliding)
+                Place();
+        }
+
+        void Place()
+        {
+            GameObject placedObj = _heldObj;
+            placedObj.transform.SetParent(SceneInstance<GameManager>.Instance.WarnetItemParent);
+            placedObj.transform.position = _ghost.transform.position;
+            placedObj.transform.rotation = _ghost.transform.rotation;
+
+            // PlayerScript toggles this placer off and forgets the held object.
+            _playerScript.PlaceObject(placedObj, _itemToPlace.isWallObject);
+            _heldObj = null;
+        }
+
+        /// <summary>
+        /// A copy of the prefab with its behaviours off and its colliders as triggers, so it only
+        /// reports overlaps.
+        /// </summary>
+        GameObject CreateGhost(GameObject prefab)
+        {
+            GameObject ghost = Instantiate(prefab);
+            ghost.name = prefab.name + " (Ghost)";
+
+            foreach (Behaviour behaviour in ghost.GetComponentsInChildren<Behaviour>(true))
+                behaviour.enabled = false;
+            foreach (Collider col in ghost.GetComponentsInChildren<Collider>(true))
+                col.isTrigger = true;
+            foreach (Rigidbody rb in ghost.GetComponentsInChildren<Rigidbody>(true))
+                rb.isKinematic = true;
+
+            int ghostLayer = LayerMask.NameToLayer("NonCollision");
+            foreach (Transform tr in ghost.GetComponentsInChildren<Transform>(true))
+                tr.gameObject.layer = ghostLayer;
+
+            PlaceObjCollisionDetector detector = ghost.AddComponent<PlaceObjCollisionDetector>();
+            detector.objPlacer = this;
+            detector.placeableMat = placeableMat;
+            detector.unplaceableMat = unplaceableMat;
+            return ghost;
+        }
+    }
+}
