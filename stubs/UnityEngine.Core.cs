@@ -796,7 +796,14 @@ namespace UnityEngine
             }
         }
 
-        public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
+        /// <summary>Host API: the last exception a message, coroutine or tween threw (tests check it stays null).</summary>
+        public static Exception lastException;
+
+        public static void LogException(Exception exception)
+        {
+            lastException = exception;
+            Console.Error.WriteLine(exception);
+        }
     }
 
     public static class Resources
@@ -1327,6 +1334,7 @@ namespace UnityEngine
             Time.fixedDeltaTime = 0.02f;
             Input.Reset();
             LeanTween.EngineReset();
+            Debug.lastException = null;
             Application.quitRequested = false;
             Application.openedUrl = null;
             Cursor.lockState = CursorLockMode.None;
@@ -1346,12 +1354,22 @@ namespace UnityEngine
 
         private static void DestroyRoots(Predicate<GameObject> which)
         {
-            foreach (GameObject go in objects.ToArray())
+            // As a scene unloads, every object is disabled before any is destroyed.
+            var roots = objects.FindAll(go => go.transform.parent is null && which(go));
+            var all = new List<Component>();
+            foreach (GameObject go in roots)
             {
-                if (go.transform.parent is null && which(go))
-                {
-                    DestroyNow(go);
-                }
+                Subtree(go, all);
+            }
+
+            foreach (Component c in all)
+            {
+                Disable(c);
+            }
+
+            foreach (GameObject go in roots)
+            {
+                DestroyNow(go);
             }
             objects.RemoveAll(g => g.destroyed);
         }
