@@ -587,46 +587,32 @@ namespace UnityEngine
 
         public Color Evaluate(float time)
         {
-            Color c = Color.white;
-            int n = colorKeys.Length;
-            if (n > 0)
-            {
-                int i = 0;
-                while (i < n && colorKeys[i].time < time)
-                {
-                    i++;
-                }
-                if (i == 0 || i == n)
-                {
-                    c = colorKeys[i == 0 ? 0 : n - 1].color;
-                }
-                else
-                {
-                    GradientColorKey k0 = colorKeys[i - 1], k1 = colorKeys[i];
-                    c = Color.Lerp(k0.color, k1.color, Mathf.InverseLerp(k0.time, k1.time, time));
-                }
-            }
-            float a = 1f;
-            int m = alphaKeys.Length;
-            if (m > 0)
-            {
-                int i = 0;
-                while (i < m && alphaKeys[i].time < time)
-                {
-                    i++;
-                }
-                if (i == 0 || i == m)
-                {
-                    a = alphaKeys[i == 0 ? 0 : m - 1].alpha;
-                }
-                else
-                {
-                    GradientAlphaKey k0 = alphaKeys[i - 1], k1 = alphaKeys[i];
-                    a = Mathf.Lerp(k0.alpha, k1.alpha, Mathf.InverseLerp(k0.time, k1.time, time));
-                }
-            }
-            c.a = a;
+            Color c = Interpolate(colorKeys, k => k.time, k => k.color, Color.Lerp, time, Color.white);
+            c.a = Interpolate(alphaKeys, k => k.time, k => k.alpha, Mathf.Lerp, time, 1f);
             return c;
+        }
+
+        private static T Interpolate<K, T>(K[] keys, System.Func<K, float> timeOf, System.Func<K, T> valueOf,
+            System.Func<T, T, float, T> lerp, float time, T empty)
+        {
+            int n = keys.Length;
+            if (n == 0)
+            {
+                return empty;
+            }
+
+            int i = 0;
+            while (i < n && timeOf(keys[i]) < time)
+            {
+                i++;
+            }
+            if (i == 0 || i == n)
+            {
+                return valueOf(keys[i == 0 ? 0 : n - 1]);
+            }
+
+            K k0 = keys[i - 1], k1 = keys[i];
+            return lerp(valueOf(k0), valueOf(k1), Mathf.InverseLerp(timeOf(k0), timeOf(k1), time));
         }
     }
 
