@@ -108,10 +108,11 @@ public class InternetManager : SceneInstance<InternetManager>
         // sold, charged and saved.
         if (ShopItemUnlockables[val].CheckPurchase(out _, SceneInstance<GameManager>.Instance.Money))
         {
+            // Owned first: UseItem refreshes the chance shown, which counts owned upgrades.
+            SaveLoadDataManager.Instance.AddItemOwned(ShopItemUnlockables[val].ItemID, true);
             ShopItemUnlockables[val].UseItem();
             SoldPanel[val].SetActive(true);
             SceneInstance<GameManager>.Instance.Money -= ShopItemUnlockables[val].Price;
-            SaveLoadDataManager.Instance.AddItemOwned(ShopItemUnlockables[val].ItemID, true);
 
             Singleton<AudioManager>.Instance.PlayAudio("cash");
         }
