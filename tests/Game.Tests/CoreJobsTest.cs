@@ -335,6 +335,19 @@ public class CoreJobsTest : SceneTest
     }
 
     [Fact]
+    public void NoKidComesToADeskAtNight()
+    {
+        GameManager gm = LoadWarnet();
+        gm.percentageChanceSpawnBocahNonton = 100;
+        gm.dayNightManager.timeOfDay = gm.dayNightManager.nightStartsDayEnds + 1;
+        var desk = Proposal(gm);
+        Assert.True(gm.dayNightManager.IsNight);
+        Click(Row(desk), "Accept");
+        Assert.Equal(PCState.InUse, desk.State);
+        Assert.Null(desk.bocah1);
+    }
+
+    [Fact]
     public void HiredMotherHitsKidsInHerAreaThenWalksHerChatSpots()
     {
         GameManager gm = LoadWarnet();
