@@ -43,9 +43,8 @@ public class OnTriggerPayMoney : MonoBehaviour, ITriggerEvent
     public UnityEvent onPaid = new UnityEvent();
     public void Execute()
     {
-        // Both the check and the charge use moneyCost only, not the _money shown, so the
-        // percentage is displayed but never charged.
-        if (SceneInstance<GameManager>.Instance.Money >= moneyCost) {
+        // Both the check and the charge use _money, the fee shown, percentage included.
+        if (SceneInstance<GameManager>.Instance.Money >= _money) {
             Pay();
         }
         else if (canGoNegative) {
@@ -53,7 +52,7 @@ public class OnTriggerPayMoney : MonoBehaviour, ITriggerEvent
         }
     }
     void Pay() {
-        SceneInstance<GameManager>.Instance.Money -= moneyCost;
+        SceneInstance<GameManager>.Instance.Money -= _money;
         Singleton<AudioManager>.Instance.PlayAudio("cash");
         // onPaid runs before the progress canvas is switched over.
         onPaid?.Invoke();
