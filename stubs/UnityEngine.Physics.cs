@@ -318,6 +318,25 @@ namespace UnityEngine
             public override int GetHashCode() => RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b);
         }
 
+        /// <summary>Layer pairs that neither collide nor trigger (the project's layer collision matrix).</summary>
+        static readonly HashSet<int> ignoredLayerPairs = new HashSet<int>();
+
+        static int LayerPair(int a, int b) => Mathf.Min(a, b) * 32 + Mathf.Max(a, b);
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayerPairs.Add(LayerPair(layer1, layer2));
+            }
+            else
+            {
+                ignoredLayerPairs.Remove(LayerPair(layer1, layer2));
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayerPairs.Contains(LayerPair(layer1, layer2));
+
         /// <summary>Overlapping pairs from the last step; the value tells trigger (true) from collision.</summary>
         static readonly Dictionary<Pair, bool> contacts = new Dictionary<Pair, bool>();
 
@@ -374,6 +393,7 @@ namespace UnityEngine
                     if ((!trigger && !x.moving && !y.moving)
                         || x.collider.gameObject == y.collider.gameObject
                         || (x.rigidbody != null && x.rigidbody == y.rigidbody)
+                        || GetIgnoreLayerCollision(x.collider.gameObject.layer, y.collider.gameObject.layer)
                         || !x.box.Intersects(y.box))
                     {
                         continue;
