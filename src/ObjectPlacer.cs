@@ -60,13 +60,19 @@ namespace BuildSystem
             RaycastHit hit;
             Vector3 forward = transform.TransformDirection(Vector3.forward);
             int layers = placeLayers & ~(1 << LayerMask.NameToLayer("NonCollision"));
-            // The gap keeps a ghost resting on a surface from counting as colliding with it.
-            _ghost.transform.position = Physics.Raycast(transform.position, forward, out hit, placeDistance, layers)
-                ? hit.point + hit.normal * SURFACE_GAP
-                : transform.position + forward * placeDistance;
             // Turned with the player's yaw only.
             _ghost.transform.rotation = Quaternion.Euler(0f, transform.rotation.eulerAngles.y, 0f)
                 * _itemToPlace.Prefab.transform.rotation;
+            bool onSurface = Physics.Raycast(transform.position, forward, out hit, placeDistance, layers);
+            _ghost.transform.position = onSurface ? hit.point : transform.position + forward * placeDistance;
+            if (onSurface)
+            {
+                // Moved out along the normal until its box rests on the surface; the gap keeps it
+                // from counting as colliding with it.
+                Bounds box = _ghost.GetComponent<Collider>().bounds;
+                float depth = Vector3.Dot(hit.point - box.center, hit.normal) + Vector3.Scale(box.extents, hit.normal).magnitude;
+                _ghost.transform.position += hit.normal * (depth + SURFACE_GAP);
+            }
 
             if (Input.GetKeyDown(placeKey) && !isGhostColliding)
                 Place();
