@@ -1,0 +1,305 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>What the player does with the pointer, and what the AudioManager was heard playing.</summary>
+static class Act
+{
+    public static void Click(Component root, string button) =>
+        root.GetComponentsInChildren<Button>(true).First(b => b.name == button).OnPointerClick(new PointerEventData(null));
+
+    /// <summary>The AudioManager's one-shot source (its first; the second plays the music).</summary>
+    public static AudioSource Sfx => Object.FindObjectOfType<AudioManager>().GetComponentsInChildren<AudioSource>()[0];
+
+    public static AudioSource Music => Object.FindObjectOfType<AudioManager>().GetComponentsInChildren<AudioSource>()[1];
+}
+
+/// <summary>The teacher, day and night, the shop, the settings and the pause menu (jobs 6 to 10).</summary>
+public class WarnetJobsTest : SceneTest
+{
+    [Fact]
+    public void TeacherTakesThePupilAwayByDayButNotAtNight()
+    {
+        GameManager gm = LoadWarnet();
+        gm.sultanSpawnChance = 0;
+        gm.bocahSMPSpawnChance = gm.guruSpawnShance = 100;
+        gm.percentageChanceSpawnBocahNonton = gm.percentageChanceSpawnBocahBerantem = 0;
+        ComputerSetScript atNight = gm.computers[0], byDay = gm.computers[1];
+        Assert.True(RunUntil(() => atNight.State == PCState.WaitBilling && byDay.State == PCState.WaitBilling, 30));
+        var rows = SceneInstance<BillingManager>.Instance.ListBillingPC;
+
+        gm.dayNightManager.timeOfDay = 22;
+        PlayerLoop.Tick(0.02f);
+        Act.Click(rows[0], "Accept");
+        gm.dayNightManager.timeOfDay = 10;
+        PlayerLoop.Tick(0.02f);
+        Act.Click(rows[1], "Accept");
+        PlayerLoop.Tick(0.02f);
+
+        GuruNPCScript teacher = Object.FindObjectsOfType<GuruNPCScript>().Single();
+        CustomerNPCScript pupil = byDay.customer;
+        Assert.True(pupil.isBocahSMP);
+        Assert.Same(pupil.transform, teacher.target);
+        Assert.True(RunUntil(() => byDay.State == PCState.Standby, 15));
+        Assert.Null(byDay.customer);
+        Assert.Equal(CustomerState.Exit, pupil.state);
+        Assert.Equal(teacher.kaburMoveSpeed, teacher.nmAgent.speed);
+        Assert.True(RunUntil(() => pupil == null && teacher == null, 10));
+        Assert.Equal(PCState.InUse, atNight.State);
+        Assert.Equal(1, gm.customerSpawner.currBocahSMPSpawned);
+    }
+
+    [Fact]
+    public void ClockRunsAtItsRateAndNightFallsAtEighteen()
+    {
+        GameManager gm = LoadWarnet();
+        DayNightManager day = gm.dayNightManager;
+        TextMeshProUGUI clock = Object.FindObjectOfType<TimeDisplay>().text;
+        GameObject streetLight = Object.FindObjectsOfType<Transform>(true).First(t => t.name == "StreetLight1").gameObject;
+        Assert.Equal("bgm", Act.Music.clip.name);
+        Assert.False(streetLight.activeSelf);
+
+        day.timeOfDay = 17.9525f;
+        PlayerLoop.RunFor(1);
+        Assert.Equal("17:58", clock.text);
+        Assert.False(day.IsNight);
+        PlayerLoop.RunFor(3);
+        Assert.Equal("18:01", clock.text);
+        Assert.True(day.IsNight);
+        Assert.True(streetLight.activeSelf);
+        Assert.Equal("nightambience", Act.Music.clip.name);
+        Assert.Equal(gm.emakScript.nightIdlePos.position, gm.emakScript.GetComponent<UnityEngine.AI.NavMeshAgent>().destination);
+    }
+
+    [Fact]
+    public void LightFollowsThePresetAndTheSunClimbsByDay()
+    {
+        GameManager gm = LoadWarnet();
+        DayNightManager day = gm.dayNightManager;
+        day.lightPreset.ambientSkyColor.SetKeys(new[] { new GradientColorKey(Color.black, 0), new GradientColorKey(Color.white, 1) }, null);
+        day.lightPreset.directionalLightColor.SetKeys(new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.blue, 1) }, null);
+
+        day.timeOfDay = 12;
+        PlayerLoop.Tick(0.02f);
+        Assert.Equal(0.5f, RenderSettings.ambientSkyColor.r, 2);
+        Assert.Equal(0.5f, day.directionalLight.color.b, 2);
+        Assert.Equal(0f, RenderSettings.skybox.GetFloat("_CubemapTransition"));
+        day.timeOfDay = 9;
+        PlayerLoop.Tick(0.02f);
+        Assert.Equal(45f, day.directionalLight.transform.localRotation.eulerAngles.x, 0);
+        day.timeOfDay = 18;
+        PlayerLoop.Tick(0.02f);
+        Assert.Equal(0.5f, RenderSettings.skybox.GetFloat("_CubemapTransition"), 2);
+        day.timeOfDay = 3;
+        PlayerLoop.Tick(0.02f);
+        Assert.Equal(0f, day.directionalLight.transform.localRotation.eulerAngles.x, 0);
+        Assert.Equal(1f, RenderSettings.skybox.GetFloat("_CubemapTransition"));
+    }
+
+    [Fact]
+    public void MidnightOpensTheBlackMarketWhoseItemsCanBeBought()
+    {
+        GameManager gm = LoadWarnet();
+        var market = Object.FindObjectOfType<BlackMarketManager>();
+        GameObject icon = Object.FindObjectsOfType<Transform>(true).First(t => t.name == "BlackMarketIcon").gameObject;
+        ShopUIContent camera = market.GetComponentsInChildren<ShopUIContent>()[1];
+        Assert.Equal(new[] { "Kamera", "Lp3.000.000" }, camera.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+        Assert.False(icon.activeSelf);
+
+        gm.dayNightManager.timeOfDay = 23.99f;
+        PlayerLoop.RunFor(1);
+        Assert.True(icon.activeSelf);
+        int items = gm.WarnetItemParent.childCount;
+        Act.Click(camera, "Buy");
+        Assert.Equal("duck", Act.Sfx.lastPlayed.name);
+        Assert.Equal(items, gm.WarnetItemParent.childCount);
+        gm.Money = 4000000;
+        Act.Click(camera, "Buy");
+        Assert.Equal(1000000, gm.Money);
+        Assert.Equal("kamera", gm.WarnetItemParent.GetChild(items).GetComponent<PickablesScript>().itemToPlace.name);
+
+        gm.dayNightManager.timeOfDay = 2.01f;
+        PlayerLoop.Tick(0.02f);
+        Assert.False(icon.activeSelf);
+    }
+
+    [Fact]
+    public void ShopTabShowsItsItemsAndBuyingSpawnsOneForItsPrice()
+    {
+        GameManager gm = LoadWarnet();
+        ShopInstance shop = SceneInstance<ShopInstance>.Instance;
+        Act.Click(shop, "Tab1");
+        Assert.Equal(new[] { "Monitor Kentang", "Monitor Gaming", "Monitor Sultan" }, shop.ShopItemNamesText.Select(t => t.text));
+        Assert.Equal(new[] { "300.000", "1.200.000", "4.500.000" }, shop.ShopItemPriceText.Select(t => t.text));
+        Assert.Equal("monitor-2", shop.ShopImages[1].sprite.name);
+        ShopBonusBilling[] badges = shop.GetComponentsInChildren<ShopBonusBilling>();
+        Assert.False(badges[0].transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal("+Lp1.000", badges[1].GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.True(shop.FocusObjects[1].activeSelf && !shop.FocusObjects[0].activeSelf);
+
+        gm.Money = 2000000;
+        Act.Click(shop.ShopItemPriceText[1].transform.parent, "Buy");
+        Assert.Equal(800000, gm.Money);
+        Assert.Equal("cash", Act.Sfx.lastPlayed.name);
+        Transform bought = gm.WarnetItemParent.Cast<Transform>().Last();
+        Assert.Equal("monitor-2", bought.GetComponent<PickablesScript>().itemToPlace.name);
+        Assert.Contains(bought.position, shop.ItemSpawnerParent.Cast<Transform>().Select(s => s.position));
+    }
+
+    [Fact]
+    public void SpecialItemIsBoughtOnlyWithItsPriceAndTakesEffect()
+    {
+        GameManager gm = LoadWarnet();
+        ShopInstance shop = SceneInstance<ShopInstance>.Instance;
+        Transform secondRoom = shop.SoldPanel[1].transform.parent;
+        gm.Money = 40000000;
+        Act.Click(secondRoom, "Buy");
+        Assert.Equal("duck", Act.Sfx.lastPlayed.name);
+        Assert.Equal(40000000, gm.Money);
+        Assert.True(gm.secondRoomWall.activeSelf);
+
+        gm.Money = 60000000;
+        Act.Click(secondRoom, "Buy");
+        Assert.Equal(10000000, gm.Money);
+        Assert.True(gm.IsUnlockWall);
+        Assert.False(gm.secondRoomWall.activeSelf);
+        Assert.True(shop.SoldPanel[1].activeSelf);
+        Assert.Equal(new[] { GameManager.ITEM_UNLOCK_WALL_ID }, SaveLoadDataManager.Instance.PlayerSaveData.ListSkills);
+    }
+
+    [Fact]
+    public void SoundTogglesMuteTheAudioAndAreSaved()
+    {
+        GameManager gm = LoadWarnet();
+        gm.pauseMenu.OpenSettings();
+        PlayerLoop.Tick(0.02f);
+        SettingsScript settings = gm.settingsMenu;
+        Act.Click(settings, "BgmOn");
+        Act.Click(settings, "SfxOn");
+        Assert.True(Act.Music.mute && Act.Sfx.mute);
+        Assert.True(settings.bgmOff.activeSelf && settings.sfxOff.activeSelf && !settings.bgmOn.activeSelf);
+        var saved = (PlayerSaveData)SaveSystem.Load(SaveLoadDataManager.PLAYER_FILE_NAME);
+        Assert.False(saved.IsBGMOn || saved.IsSFXOn);
+
+        Act.Click(settings, "BgmOff");
+        Assert.False(Act.Music.mute);
+        Assert.True(Act.Sfx.mute);
+    }
+
+    [Fact]
+    public void SensitivityKeepsToTheSliderAndSetsTheLookSpeedPotatoLowersQuality()
+    {
+        GameManager gm = LoadWarnet();
+        gm.pauseMenu.OpenSettings();
+        PlayerLoop.Tick(0.02f);
+        SettingsScript settings = gm.settingsMenu;
+        var look = gm.playerFirstPersonController;
+        for (int i = 0; i < 30; i++)
+            Act.Click(settings, "SensUp");
+        Assert.Equal(5, SaveLoadDataManager.Instance.PlayerSaveData.CameraSensitivity);
+        Assert.Equal(5 * look.BaseRotationSpeed, look.RotationSpeed);
+        for (int i = 0; i < 30; i++)
+            Act.Click(settings, "SensDown");
+        Assert.Equal(0.2f, settings.sensSlider.value);
+        Assert.Equal(0.2f * look.BaseRotationSpeed, look.RotationSpeed);
+        settings.sensSlider.value = 2;
+        Assert.Equal(2 * look.BaseRotationSpeed, look.RotationSpeed);
+
+        Assert.Equal(2, QualitySettings.GetQualityLevel());
+        Act.Click(settings, "PotatoOff");
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+        Assert.True(settings.potatoOn.activeSelf);
+        Assert.Same(settings.potatoQualityPC, QualitySettings.renderPipeline);
+    }
+
+    [Fact]
+    public void LanguageToggleSwitchesTheTextsAndPopUps()
+    {
+        GameManager gm = LoadWarnet();
+        gm.pauseMenu.OpenSettings();
+        PlayerLoop.Tick(0.02f);
+        ShopInstance shop = SceneInstance<ShopInstance>.Instance;
+        shop.ChangeShopTabIndex(11);
+        var names = Object.FindObjectsOfType<TextMeshProUGUILanguage>().Where(t => !string.IsNullOrEmpty(t.text)).ToList();
+        Assert.Contains(names, t => t.text == "Tong sampah");
+        Assert.All(names, t => Assert.Equal(t.stringText[1], t.text));
+
+        Act.Click(gm.settingsMenu, "LanguageID");
+        Assert.True(gm.settingsMenu.languageEN.activeSelf);
+        Assert.All(names, t => Assert.Equal(t.stringText[0], t.text));
+        Assert.Contains(names, t => t.text == "Trash bin");
+
+        Act.Click(shop.GetComponentsInChildren<TextMeshProUGUILanguage>().First(t => t.text == "Carpet").transform.parent, "Buy");
+        Assert.Equal("duck", Act.Sfx.lastPlayed.name);
+        Assert.Equal("No money! Peasant", Object.FindObjectOfType<UIUtilityManager>().GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.Equal(50000, gm.Money);
+    }
+
+    [Fact]
+    public void PauseKeyStopsTimeAndResumeRestoresIt()
+    {
+        GameManager gm = LoadWarnet();
+        gm.Money = 1234567;
+        Input.Press(KeyCode.Escape);
+        PlayerLoop.Tick(0.02f);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal("Lp1.234.567", gm.pauseMenu.moneyText.text);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        float clock = gm.dayNightManager.timeOfDay;
+        Act.Click(gm.pauseMenu, "Settings");
+        PlayerLoop.RunFor(1);
+        Assert.Equal(clock, gm.dayNightManager.timeOfDay);
+        Assert.True(gm.settingsMenu.gameObject.activeSelf);
+
+        Act.Click(gm.pauseMenu, "Resume");
+        PlayerLoop.RunFor(0.5f);
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(gm.pauseMenu.gameObject.activeSelf || gm.settingsMenu.gameObject.activeSelf);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Assert.True(gm.dayNightManager.timeOfDay > clock);
+    }
+
+    [Fact]
+    public void MainMenuButtonSavesAndTheNextRunRestoresTheWarnet()
+    {
+        GameManager gm = LoadWarnet();
+        gm.Money = 30000000;
+        Act.Click(SceneInstance<ShopInstance>.Instance.SoldPanel[0].transform.parent, "Buy");
+        DataManager data = SceneInstance<DataManager>.Instance;
+        Object.Instantiate(data.GetBuildItemPrefab("poster").Prefab, new Vector3(-6, 1.5f, 3), Quaternion.identity, gm.WarnetItemParent)
+            .GetComponent<PosterController>().PosterID = "poster-r-1";
+        Object.Instantiate(data.GetBuildItemPrefab("kaleng-cat").Prefab, new Vector3(-4, 0.5f, 3), Quaternion.identity, gm.WarnetItemParent)
+            .GetComponent<PaintCanScript>().PaintID = "paint-merah";
+        Singleton<QuestManager>.Instance.StartQuest(QuestManager.QUEST_EMAK_1_ID);
+        Singleton<QuestManager>.Instance.AddQuestProgress(QuestManager.QUEST_EMAK_1_ID);
+        gm.TukangListrikScript.timerPay = 45;
+        Object.FindObjectsOfType<PaintableWallScript>().First(w => w.WallID == "wall-warnet-kiri").ApplyPaint(Color.blue, "paint-biru");
+        gm.dayNightManager.timeOfDay = 20.5f;
+        int objects = gm.WarnetItemParent.childCount;
+        Input.Press(KeyCode.Escape);
+        PlayerLoop.Tick(0.02f);
+        Act.Click(gm.pauseMenu, "MainMenu");
+        Assert.True(RunUntil(() => Object.FindObjectOfType<MainMenuScript>() != null, 5));
+
+        PlayerLoop.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.MainMenuScene);
+        PlayerLoop.RunFor(0.1f);
+        gm = LoadWarnet();
+        Assert.Equal(10000000, gm.Money);
+        Assert.Equal(objects, gm.WarnetItemParent.childCount);
+        Assert.Equal("poster-r-1", gm.WarnetItemParent.GetComponentsInChildren<PosterController>().Single().PosterID);
+        Assert.Equal("paint-merah", gm.WarnetItemParent.GetComponentsInChildren<PaintCanScript>().Single().PaintID);
+        Assert.Equal(1, Singleton<QuestManager>.Instance.GetQuestData(QuestManager.QUEST_EMAK_1_ID).CurrentProgress);
+        Assert.Equal(45, gm.TukangListrikScript.timerPay);
+        Assert.Equal("paint-biru", Object.FindObjectsOfType<PaintableWallScript>().First(w => w.WallID == "wall-warnet-kiri").GetSavedWallPaintData().appliedPaintID);
+        Assert.Equal(20.5f, gm.dayNightManager.timeOfDay, 2);
+        Assert.True(gm.IsSultan);
+        Assert.True(SceneInstance<ShopInstance>.Instance.SoldPanel[0].activeSelf);
+    }
+}
