@@ -92,6 +92,8 @@ namespace BuildSystem
         {
             GameObject ghost = Instantiate(prefab);
             ghost.name = prefab.name + " (Ghost)";
+            // Untagged, so triggers that check tags (the basket ring, a desk's parts) ignore the preview.
+            ghost.tag = "Untagged";
 
             foreach (Behaviour behaviour in ghost.GetComponentsInChildren<Behaviour>(true))
                 behaviour.enabled = false;
