@@ -46,6 +46,7 @@ public class ExternalManager : Singleton<ExternalManager>
 
     public void Activate()
     {
+        _AdsUnity.Activate();
     }
 
     #region THIRD PARTY ADS
@@ -55,6 +56,7 @@ public class ExternalManager : Singleton<ExternalManager>
         onClose += delegate {
             AudioManager.Instance.ResumeBGM();
         };
+        _AdsUnity.ShowInterstitialAds(onClose, _adType);
     }
 
     public void ShowRewardedVideo(UnityAction actionSuccess, UnityAction actionFail, AdType _adType)
