@@ -51,7 +51,9 @@ public class SceneChanger : MonoBehaviour
         // Activation is held back while progress is reported.
         _loadSceneAsyncOp.allowSceneActivation = false;
 
-        while (!_loadSceneAsyncOp.isDone)
+        // With activation held back the load stops at 0.9 and never reports done, so the wait
+        // ends there.
+        while (_loadSceneAsyncOp.progress < 0.9f)
         {
             onAsyncProgress?.Invoke(_loadSceneAsyncOp.progress);
             yield return null;
