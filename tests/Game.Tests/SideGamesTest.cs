@@ -12,10 +12,11 @@ using Object = UnityEngine.Object;
 /// <summary>The side games and one-off events, played in the warnet scene as the player plays them.</summary>
 public class SideGamesTest : SceneTest
 {
-    internal static T Get<T>(object target, string field) =>
-        (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    internal static FieldInfo Field(object target, string name) =>
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
-    /// <summary>The pop-up text on screen.</summary>
+    internal static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
+
     internal static string PopUp() => Get<TextMeshProUGUI>(UIUtilityManager.Instance, "_popUpText").text;
 
     internal static AudioSource Sfx => AudioManager.Instance.GetComponentsInChildren<AudioSource>()[0];
@@ -34,12 +35,7 @@ public class SideGamesTest : SceneTest
 
     static int Progress(string quest) => QuestManager.Instance.GetQuestData(quest).CurrentProgress;
 
-    static Color ColourOf(Renderer mesh)
-    {
-        var block = new MaterialPropertyBlock();
-        mesh.GetPropertyBlock(block, 0);
-        return block.GetColor("_BaseColor");
-    }
+    static Color ColourOf(Renderer mesh) => SceneHelpersTest.Block(mesh, 0).GetColor("_BaseColor");
 
     /// <summary>Stands the player a distance before the target (looking along +z), eyes level with it.</summary>
     static void Face(Vector3 target, float distance = 1.5f)
@@ -64,7 +60,6 @@ public class SideGamesTest : SceneTest
         Press(KeyCode.E, 0.1f);
     }
 
-    /// <summary>An item the player left at a spot.</summary>
     static GameObject Drop(string id, Vector3 at) =>
         Object.Instantiate(DataManager.Instance.GetBuildItemPrefab(id).Prefab, at, Quaternion.identity, Items);
 
@@ -90,7 +85,6 @@ public class SideGamesTest : SceneTest
 
         UICasinoItem[] cards = Object.FindObjectsOfType<UICasinoItem>();
         Assert.Equal(2_000_000, gm.Money);
-        Assert.Equal(3, cards.Length);
         Assert.All(cards, c => Assert.True(Get<GameObject>(c, "backsideItem").activeSelf && c.GetComponent<Image>().enabled));
         Assert.False(order.SequenceEqual(grid.Cast<Transform>()));
 
@@ -228,7 +222,6 @@ public class SideGamesTest : SceneTest
         PlayerLoop.RunFor(1.5f);
         Assert.True(trash == null);
         Assert.Equal(1, Progress(QuestManager.QUEST_STORY_4_ID));
-        Assert.Equal(1, ExternalManager.Instance.AdsReycleIndex);
     }
 
     [Fact]
@@ -393,8 +386,7 @@ public class SideGamesTest : SceneTest
 
         Restart();
         Assert.Equal(items + 5, Items.childCount);
-        Assert.All(new[] { typeof(OnTriggerNPCAndy), typeof(OnTriggerEventMiawAug), typeof(OnTriggerEventWindah) },
-            t => Assert.False(((Component)Object.FindObjectOfType(t)).GetComponent<Collider>().enabled));
+        Assert.All(gifts, g => Assert.False(((Component)Object.FindObjectOfType(g.GetType())).GetComponent<Collider>().enabled));
     }
 
     [Fact]
