@@ -67,6 +67,7 @@ public class SideGamesTest : SceneTest
     static GameManager Restart()
     {
         GameManager.Instance.SaveAll();
+        Assert.Null(Debug.lastException);
         PlayerLoop.Reset();
         return LoadWarnet();
     }
