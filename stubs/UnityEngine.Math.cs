@@ -592,7 +592,8 @@ namespace UnityEngine
             return c;
         }
 
-        private static T Interpolate<K, T>(K[] keys, System.Func<K, float> timeOf, System.Func<K, T> valueOf,
+        /// <summary>Linear interpolation between time-sorted keys; the end keys' values outside them.</summary>
+        internal static T Interpolate<K, T>(K[] keys, System.Func<K, float> timeOf, System.Func<K, T> valueOf,
             System.Func<T, T, float, T> lerp, float time, T empty)
         {
             int n = keys.Length;
@@ -641,27 +642,7 @@ namespace UnityEngine
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
-        public float Evaluate(float time)
-        {
-            int n = keys.Length;
-            if (n == 0)
-            {
-                return 0f;
-            }
-            if (time <= keys[0].time)
-            {
-                return keys[0].value;
-            }
-            for (int i = 1; i < n; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    Keyframe k0 = keys[i - 1], k1 = keys[i];
-                    return Mathf.Lerp(k0.value, k1.value, Mathf.InverseLerp(k0.time, k1.time, time));
-                }
-            }
-            return keys[n - 1].value;
-        }
+        public float Evaluate(float time) => Gradient.Interpolate(keys, k => k.time, k => k.value, Mathf.Lerp, time, 0f);
     }
 
     /// <summary>Layer bit mask. Layer numbers are fixed: Default 0, Pickables 6, InteractableNPC 7, NonCollision 8.</summary>

@@ -13,10 +13,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class CoreJobsTest : SceneTest
 {
-    /// <summary>Clicks the button of that name under root, as the player does.</summary>
-    static void Click(Component root, string name) =>
-        root.GetComponentsInChildren<Button>(true).First(b => b.name == name).OnPointerClick(new PointerEventData(null));
-
     static BillingPrefab Row(ComputerSetScript desk) =>
         SceneInstance<BillingManager>.Instance.ListBillingPC[GameManager.Instance.computers.IndexOf(desk)];
 

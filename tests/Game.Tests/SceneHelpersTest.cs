@@ -101,7 +101,7 @@ public class SceneHelpersTest : SceneTest
     {
         LoadWarnet();
         ButtonWithSound button = Object.FindObjectsOfType<ButtonWithSound>().First(b => b.name == "LowTier");
-        AudioSource sfx = SideGamesTest.Sfx;
+        AudioSource sfx = Sfx;
         button.OnPointerClick(new PointerEventData(null));
         Assert.Equal("click", sfx.lastPlayed.name);
         int plays = sfx.playCount;
@@ -237,7 +237,7 @@ public class SceneHelpersTest : SceneTest
     {
         LoadWarnet();
         AudioManager audio = AudioManager.Instance;
-        AudioSource sfx = SideGamesTest.Sfx, music = audio.GetComponentsInChildren<AudioSource>()[1];
+        AudioSource sfx = Sfx, music = Music;
         Assert.Equal("bgm", music.clip.name);
         var heard = new HashSet<string>();
         for (int i = 0; i < 20; i++, heard.Add(sfx.lastPlayed.name))

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -29,6 +32,19 @@ public abstract class SceneTest : IDisposable
         PlayerLoop.RunFor(0.1f);
         return GameManager.Instance;
     }
+
+    protected static Transform Player => GameManager.Instance.playerFirstPersonController.transform;
+
+    /// <summary>The AudioManager's one-shot source (its first; the second plays the music).</summary>
+    protected static AudioSource Sfx => Singleton<AudioManager>.Instance.GetComponentsInChildren<AudioSource>()[0];
+
+    protected static AudioSource Music => Singleton<AudioManager>.Instance.GetComponentsInChildren<AudioSource>()[1];
+
+    protected static int Progress(string quest) => Singleton<QuestManager>.Instance.GetQuestData(quest).CurrentProgress;
+
+    /// <summary>Clicks the button of that name under root, as the player does.</summary>
+    protected static void Click(Component root, string name) =>
+        root.GetComponentsInChildren<Button>(true).First(b => b.name == name).OnPointerClick(new PointerEventData(null));
 
     /// <summary>Runs frames until the condition holds, at most the given seconds; returns whether it held.</summary>
     protected static bool RunUntil(Func<bool> condition, float seconds, float step = 0.02f)

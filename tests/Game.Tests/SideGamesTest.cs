@@ -19,21 +19,15 @@ public class SideGamesTest : SceneTest
 
     internal static string PopUp() => Get<TextMeshProUGUI>(UIUtilityManager.Instance, "_popUpText").text;
 
-    internal static AudioSource Sfx => AudioManager.Instance.GetComponentsInChildren<AudioSource>()[0];
-
     static void Click(Component button) => button.GetComponent<Button>().OnPointerClick(new PointerEventData(null));
 
     static void Click(string name) => Click(Object.FindObjectsOfType<Button>().First(b => b.name == name));
-
-    static Transform Player => GameManager.Instance.playerFirstPersonController.transform;
 
     static Transform Items => GameManager.Instance.WarnetItemParent;
 
     static Transform Last => Items.GetChild(Items.childCount - 1);
 
     static Vector3 Area(string name) => Object.FindObjectsOfType<EntityEnumFlag>().First(f => f.name == name).transform.position;
-
-    static int Progress(string quest) => QuestManager.Instance.GetQuestData(quest).CurrentProgress;
 
     static Color ColourOf(Renderer mesh) => SceneHelpersTest.Block(mesh, 0).GetColor("_BaseColor");
 

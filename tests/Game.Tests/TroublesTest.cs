@@ -10,16 +10,12 @@ using Xunit;
 /// <summary>The warnet's troubles (blackout, outage, bombers, tuyul, ghost, police) and the helpers that end them.</summary>
 public class TroublesTest : SceneTest
 {
-    static Transform Body => GameManager.Instance.playerFirstPersonController.transform;
-    static string Sfx => Singleton<AudioManager>.Instance.GetComponent<AudioSource>().lastPlayed.name;
     static PlayerSaveData Save => SaveLoadDataManager.Instance.PlayerSaveData;
 
     static void Click(string button) =>
         Object.FindObjectsOfType<Button>().Where(b => b.name == button).ToList().ForEach(b => b.OnPointerClick(new PointerEventData(null)));
 
     static string Text(string name) => Object.FindObjectsOfType<TextMeshProUGUI>().First(t => t.name == name).text;
-
-    static int Progress(string quest) => Singleton<QuestManager>.Instance.GetQuestData(quest).CurrentProgress;
 
     static void Press(KeyCode key)
     {
@@ -30,8 +26,8 @@ public class TroublesTest : SceneTest
     /// <summary>Stands in front of the target and punches; the hands' animation events land the hit.</summary>
     static void Punch(Transform target)
     {
-        Body.position = target.position + new Vector3(0, 0, -1.5f);
-        Body.rotation = Quaternion.identity;
+        Player.position = target.position + new Vector3(0, 0, -1.5f);
+        Player.rotation = Quaternion.identity;
         Press(KeyCode.Mouse1);
         var hands = Object.FindObjectOfType<AnimEventScript>();
         hands.Hit();
@@ -57,7 +53,7 @@ public class TroublesTest : SceneTest
         Singleton<QuestManager>.Instance.StartQuest(QuestManager.QUEST_LISTRIK_1_ID);
         var box = Object.FindObjectOfType<OnTriggerEnterElectricBox>();
         Assert.True(RunUntil(() => gm.computers.Any(c => c.customer != null), 15));
-        Body.position = box.transform.position - Vector3.up;
+        Player.position = box.transform.position - Vector3.up;
         Press(KeyCode.E);
         Assert.False(box.AmogusPanel.activeSelf);
 
@@ -90,7 +86,7 @@ public class TroublesTest : SceneTest
         var parts = new[] { ("meja-1", 0f, 0f, 0f), ("kursi-1", 0f, 0f, -0.9f), ("monitor-1", 0f, 0.8f, 0.1f), ("keyboard-1", 0f, 0.8f, -0.2f), ("cpu-1", 0.5f, 0.8f, 0.1f), ("mouse-1", 0.35f, 0.8f, -0.2f) };
         foreach (var (id, x, y, z) in parts)
             Object.Instantiate(SceneInstance<DataManager>.Instance.GetBuildItemPrefab(id).Prefab, new Vector3(x - 3, y, z + 2), Quaternion.identity, gm.WarnetItemParent);
-        Body.position = box.transform.position - Vector3.up;
+        Player.position = box.transform.position - Vector3.up;
         PlayerLoop.Tick(0.02f);
         Assert.Equal(PCState.MatiListrik, gm.computers[2].State);
 
@@ -154,16 +150,16 @@ public class TroublesTest : SceneTest
 
         gm.Money = 100000;
         Click("PaySatpam");
-        Assert.Equal("duck", Sfx);
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal(SatpamState.Unpaid, guard.State);
         gm.Money = 150000;
         Click("PayListrik");
-        Assert.Equal("duck", Sfx);
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal(150000, gm.Money);
         Assert.Equal(600, gm.TukangListrikScript.timerPay);
 
         Click("PaySatpam");
-        Assert.Equal("cash", Sfx);
+        Assert.Equal("cash", Sfx.lastPlayed.name);
         Assert.Equal(50000, gm.Money);
         Assert.InRange(guard.timerPay, 299.9f, 300);
         Assert.Equal(SatpamState.Idle, guard.State);
@@ -189,7 +185,7 @@ public class TroublesTest : SceneTest
         gm.Money = 100000;
         Click("CallTechnician0");
         Click("CallTechnician0");
-        Assert.Equal("duck", Sfx);
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal(50000, gm.Money);
         Assert.Equal(1, tech.GetComponent<NavMeshAgent>().speed);
         Assert.True(RunUntil(() => tech.State == TeknisiInternetState.Fixing, 25));
@@ -207,7 +203,7 @@ public class TroublesTest : SceneTest
         var tech = Object.FindObjectOfType<InternetNPCScript>();
         gm.Money = 1000000;
         Click("CallTechnician2");
-        Assert.Equal("duck", Sfx);
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal("Routernya tidak ada masalah", Text("PopUpText"));
         Assert.Equal(1000000, gm.Money);
 
@@ -232,7 +228,7 @@ public class TroublesTest : SceneTest
         Assert.Equal("20%", Text("Chance"));
         gm.Money = 1999999;
         Click("BuyRouter0");
-        Assert.Equal("duck", Sfx);
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.False(antenna.activeSelf);
 
         gm.Money = 2000000;
@@ -438,21 +434,21 @@ public class TroublesTest : SceneTest
         Assert.True(police.ketangkepPopUp.activeSelf);
         Assert.False(gm.IsWarnetOpen);
         Assert.True(RunUntil(() => police.police.gameObject.activeSelf, 5));
-        Assert.Equal(police.playerKetangkepPos.position, Body.position);
+        Assert.Equal(police.playerKetangkepPos.position, Player.position);
         float money = gm.Money;
         Assert.True(RunUntil(() => police.police.dialogueCanvas.activeSelf, 10));
         Assert.Equal(money - money * police.payPolicePercentCat1 / 100, gm.Money);
-        Assert.True(RunUntil(() => Body.position == police.playerJailPos.position, 10));
+        Assert.True(RunUntil(() => Player.position == police.playerJailPos.position, 10));
         Assert.True(Save.IsInJail);
 
         PlayerLoop.RunFor(2);
         money = gm.Money - police.GetTotalPrisonerCost();
-        Body.position = police.prisoner[0].transform.position;
+        Player.position = police.prisoner[0].transform.position;
         PlayerLoop.Tick(0.02f);
         Press(KeyCode.E);
         Assert.Equal(money, gm.Money);
         Assert.True(RunUntil(() => gm.IsWarnetOpen, 3));
-        Assert.Equal(police.playerFreePos.position, Body.position);
+        Assert.Equal(police.playerFreePos.position, Player.position);
         Assert.False(Save.IsInJail);
     }
 
@@ -492,12 +488,12 @@ public class TroublesTest : SceneTest
         Punch(cop);
         Assert.True(Save.IsInJail);
         Assert.False(gm.IsWarnetOpen);
-        Assert.True(RunUntil(() => Body.position == gm.policeManager.playerJailPos.position, 3));
+        Assert.True(RunUntil(() => Player.position == gm.policeManager.playerJailPos.position, 3));
 
         PlayerLoop.RunFor(2.5f);
         gm.SaveAll();
         gm = LoadWarnet();
-        Assert.True(RunUntil(() => Body.position == gm.policeManager.playerJailPos.position, 3));
+        Assert.True(RunUntil(() => Player.position == gm.policeManager.playerJailPos.position, 3));
         Assert.Single(Object.FindObjectsOfType<PickablesScript>(), p => p.name.StartsWith("toilet"));
     }
 }

@@ -74,7 +74,7 @@ public class WarnetHandsTest : SceneTest
         Assert.True(poster.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal("poster-windah-2", poster.PosterID);
         Assert.False(poster.IsSpecial);
-        Assert.Equal("drama", Act.Sfx.lastPlayed.name);
+        Assert.Equal("drama", Sfx.lastPlayed.name);
     }
 
     [Fact]
@@ -92,7 +92,7 @@ public class WarnetHandsTest : SceneTest
         Assert.Null(ball.transform.parent);
         Assert.Equal(0, ball.layer);
         Assert.True(ball.GetComponent<Rigidbody>().velocity.z > 0);
-        Assert.Equal("throw", Act.Sfx.lastPlayed.name);
+        Assert.Equal("throw", Sfx.lastPlayed.name);
         Assert.Empty(Object.FindObjectsOfType<PlaceObjCollisionDetector>());
 
         PlayerLoop.RunFor(2.8f);
@@ -113,10 +113,10 @@ public class WarnetHandsTest : SceneTest
         PlayerLoop.Tick(0.02f);
         Assert.True(player.handsAnim.GetTrigger("punch"));
         hands.PunchSwingSFX();
-        Assert.StartsWith("punchSwing", Act.Sfx.lastPlayed.name);
+        Assert.StartsWith("punchSwing", Sfx.lastPlayed.name);
         hands.Hit();
         Assert.Equal(5, gm.pintuWarnetMusang.CurrHealth);
-        Assert.Equal("punchHit", Act.Sfx.lastPlayed.name);
+        Assert.Equal("punchHit", Sfx.lastPlayed.name);
 
         player.handsAnim.ResetTrigger("punch");
         Input.Press(KeyCode.Mouse1);

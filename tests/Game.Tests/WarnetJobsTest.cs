@@ -7,18 +7,6 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>What the player does with the pointer, and what the AudioManager was heard playing.</summary>
-static class Act
-{
-    public static void Click(Component root, string button) =>
-        root.GetComponentsInChildren<Button>(true).First(b => b.name == button).OnPointerClick(new PointerEventData(null));
-
-    /// <summary>The AudioManager's one-shot source (its first; the second plays the music).</summary>
-    public static AudioSource Sfx => Object.FindObjectOfType<AudioManager>().GetComponentsInChildren<AudioSource>()[0];
-
-    public static AudioSource Music => Object.FindObjectOfType<AudioManager>().GetComponentsInChildren<AudioSource>()[1];
-}
-
 /// <summary>The teacher, day and night, the shop, the settings and the pause menu (jobs 6 to 10).</summary>
 public class WarnetJobsTest : SceneTest
 {
@@ -35,10 +23,10 @@ public class WarnetJobsTest : SceneTest
 
         gm.dayNightManager.timeOfDay = 22;
         PlayerLoop.Tick(0.02f);
-        Act.Click(rows[0], "Accept");
+        Click(rows[0], "Accept");
         gm.dayNightManager.timeOfDay = 10;
         PlayerLoop.Tick(0.02f);
-        Act.Click(rows[1], "Accept");
+        Click(rows[1], "Accept");
         PlayerLoop.Tick(0.02f);
 
         GuruNPCScript teacher = Object.FindObjectsOfType<GuruNPCScript>().Single();
@@ -61,7 +49,7 @@ public class WarnetJobsTest : SceneTest
         DayNightManager day = gm.dayNightManager;
         TextMeshProUGUI clock = Object.FindObjectOfType<TimeDisplay>().text;
         GameObject streetLight = Object.FindObjectsOfType<Transform>(true).First(t => t.name == "StreetLight1").gameObject;
-        Assert.Equal("bgm", Act.Music.clip.name);
+        Assert.Equal("bgm", Music.clip.name);
         Assert.False(streetLight.activeSelf);
 
         day.timeOfDay = 17.9525f;
@@ -72,7 +60,7 @@ public class WarnetJobsTest : SceneTest
         Assert.Equal("18:01", clock.text);
         Assert.True(day.IsNight);
         Assert.True(streetLight.activeSelf);
-        Assert.Equal("nightambience", Act.Music.clip.name);
+        Assert.Equal("nightambience", Music.clip.name);
         Assert.Equal(gm.emakScript.nightIdlePos.position, gm.emakScript.GetComponent<UnityEngine.AI.NavMeshAgent>().destination);
     }
 
@@ -115,11 +103,11 @@ public class WarnetJobsTest : SceneTest
         PlayerLoop.RunFor(1);
         Assert.True(icon.activeSelf);
         int items = gm.WarnetItemParent.childCount;
-        Act.Click(camera, "Buy");
-        Assert.Equal("duck", Act.Sfx.lastPlayed.name);
+        Click(camera, "Buy");
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal(items, gm.WarnetItemParent.childCount);
         gm.Money = 4000000;
-        Act.Click(camera, "Buy");
+        Click(camera, "Buy");
         Assert.Equal(1000000, gm.Money);
         Assert.Equal("kamera", gm.WarnetItemParent.GetChild(items).GetComponent<PickablesScript>().itemToPlace.name);
 
@@ -133,7 +121,7 @@ public class WarnetJobsTest : SceneTest
     {
         GameManager gm = LoadWarnet();
         ShopInstance shop = SceneInstance<ShopInstance>.Instance;
-        Act.Click(shop, "Tab1");
+        Click(shop, "Tab1");
         Assert.Equal(new[] { "Monitor Kentang", "Monitor Gaming", "Monitor Sultan" }, shop.ShopItemNamesText.Select(t => t.text));
         Assert.Equal(new[] { "300.000", "1.200.000", "4.500.000" }, shop.ShopItemPriceText.Select(t => t.text));
         Assert.Equal("monitor-2", shop.ShopImages[1].sprite.name);
@@ -143,9 +131,9 @@ public class WarnetJobsTest : SceneTest
         Assert.True(shop.FocusObjects[1].activeSelf && !shop.FocusObjects[0].activeSelf);
 
         gm.Money = 2000000;
-        Act.Click(shop.ShopItemPriceText[1].transform.parent, "Buy");
+        Click(shop.ShopItemPriceText[1].transform.parent, "Buy");
         Assert.Equal(800000, gm.Money);
-        Assert.Equal("cash", Act.Sfx.lastPlayed.name);
+        Assert.Equal("cash", Sfx.lastPlayed.name);
         Transform bought = gm.WarnetItemParent.Cast<Transform>().Last();
         Assert.Equal("monitor-2", bought.GetComponent<PickablesScript>().itemToPlace.name);
         Assert.Contains(bought.position, shop.ItemSpawnerParent.Cast<Transform>().Select(s => s.position));
@@ -158,13 +146,13 @@ public class WarnetJobsTest : SceneTest
         ShopInstance shop = SceneInstance<ShopInstance>.Instance;
         Transform secondRoom = shop.SoldPanel[1].transform.parent;
         gm.Money = 40000000;
-        Act.Click(secondRoom, "Buy");
-        Assert.Equal("duck", Act.Sfx.lastPlayed.name);
+        Click(secondRoom, "Buy");
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal(40000000, gm.Money);
         Assert.True(gm.secondRoomWall.activeSelf);
 
         gm.Money = 60000000;
-        Act.Click(secondRoom, "Buy");
+        Click(secondRoom, "Buy");
         Assert.Equal(10000000, gm.Money);
         Assert.True(gm.IsUnlockWall);
         Assert.False(gm.secondRoomWall.activeSelf);
@@ -179,16 +167,16 @@ public class WarnetJobsTest : SceneTest
         gm.pauseMenu.OpenSettings();
         PlayerLoop.Tick(0.02f);
         SettingsScript settings = gm.settingsMenu;
-        Act.Click(settings, "BgmOn");
-        Act.Click(settings, "SfxOn");
-        Assert.True(Act.Music.mute && Act.Sfx.mute);
+        Click(settings, "BgmOn");
+        Click(settings, "SfxOn");
+        Assert.True(Music.mute && Sfx.mute);
         Assert.True(settings.bgmOff.activeSelf && settings.sfxOff.activeSelf && !settings.bgmOn.activeSelf);
         var saved = (PlayerSaveData)SaveSystem.Load(SaveLoadDataManager.PLAYER_FILE_NAME);
         Assert.False(saved.IsBGMOn || saved.IsSFXOn);
 
-        Act.Click(settings, "BgmOff");
-        Assert.False(Act.Music.mute);
-        Assert.True(Act.Sfx.mute);
+        Click(settings, "BgmOff");
+        Assert.False(Music.mute);
+        Assert.True(Sfx.mute);
     }
 
     [Fact]
@@ -200,18 +188,18 @@ public class WarnetJobsTest : SceneTest
         SettingsScript settings = gm.settingsMenu;
         var look = gm.playerFirstPersonController;
         for (int i = 0; i < 30; i++)
-            Act.Click(settings, "SensUp");
+            Click(settings, "SensUp");
         Assert.Equal(5, SaveLoadDataManager.Instance.PlayerSaveData.CameraSensitivity);
         Assert.Equal(5 * look.BaseRotationSpeed, look.RotationSpeed);
         for (int i = 0; i < 30; i++)
-            Act.Click(settings, "SensDown");
+            Click(settings, "SensDown");
         Assert.Equal(0.2f, settings.sensSlider.value);
         Assert.Equal(0.2f * look.BaseRotationSpeed, look.RotationSpeed);
         settings.sensSlider.value = 2;
         Assert.Equal(2 * look.BaseRotationSpeed, look.RotationSpeed);
 
         Assert.Equal(2, QualitySettings.GetQualityLevel());
-        Act.Click(settings, "PotatoOff");
+        Click(settings, "PotatoOff");
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.True(settings.potatoOn.activeSelf);
         Assert.Same(settings.potatoQualityPC, QualitySettings.renderPipeline);
@@ -229,13 +217,13 @@ public class WarnetJobsTest : SceneTest
         Assert.Contains(names, t => t.text == "Tong sampah");
         Assert.All(names, t => Assert.Equal(t.stringText[1], t.text));
 
-        Act.Click(gm.settingsMenu, "LanguageID");
+        Click(gm.settingsMenu, "LanguageID");
         Assert.True(gm.settingsMenu.languageEN.activeSelf);
         Assert.All(names, t => Assert.Equal(t.stringText[0], t.text));
         Assert.Contains(names, t => t.text == "Trash bin");
 
-        Act.Click(shop.GetComponentsInChildren<TextMeshProUGUILanguage>().First(t => t.text == "Carpet").transform.parent, "Buy");
-        Assert.Equal("duck", Act.Sfx.lastPlayed.name);
+        Click(shop.GetComponentsInChildren<TextMeshProUGUILanguage>().First(t => t.text == "Carpet").transform.parent, "Buy");
+        Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal("No money! Peasant", Object.FindObjectOfType<UIUtilityManager>().GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal(50000, gm.Money);
     }
@@ -251,12 +239,12 @@ public class WarnetJobsTest : SceneTest
         Assert.Equal("Lp1.234.567", gm.pauseMenu.moneyText.text);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         float clock = gm.dayNightManager.timeOfDay;
-        Act.Click(gm.pauseMenu, "Settings");
+        Click(gm.pauseMenu, "Settings");
         PlayerLoop.RunFor(1);
         Assert.Equal(clock, gm.dayNightManager.timeOfDay);
         Assert.True(gm.settingsMenu.gameObject.activeSelf);
 
-        Act.Click(gm.pauseMenu, "Resume");
+        Click(gm.pauseMenu, "Resume");
         PlayerLoop.RunFor(0.5f);
         Assert.Equal(1, Time.timeScale);
         Assert.False(gm.pauseMenu.gameObject.activeSelf || gm.settingsMenu.gameObject.activeSelf);
@@ -269,7 +257,7 @@ public class WarnetJobsTest : SceneTest
     {
         GameManager gm = LoadWarnet();
         gm.Money = 30000000;
-        Act.Click(SceneInstance<ShopInstance>.Instance.SoldPanel[0].transform.parent, "Buy");
+        Click(SceneInstance<ShopInstance>.Instance.SoldPanel[0].transform.parent, "Buy");
         DataManager data = SceneInstance<DataManager>.Instance;
         Object.Instantiate(data.GetBuildItemPrefab("poster").Prefab, new Vector3(-6, 1.5f, 3), Quaternion.identity, gm.WarnetItemParent)
             .GetComponent<PosterController>().PosterID = "poster-r-1";
@@ -283,7 +271,7 @@ public class WarnetJobsTest : SceneTest
         int objects = gm.WarnetItemParent.childCount;
         Input.Press(KeyCode.Escape);
         PlayerLoop.Tick(0.02f);
-        Act.Click(gm.pauseMenu, "MainMenu");
+        Click(gm.pauseMenu, "MainMenu");
         Assert.True(RunUntil(() => Object.FindObjectOfType<MainMenuScript>() != null, 5));
 
         PlayerLoop.Reset();
