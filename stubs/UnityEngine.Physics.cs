@@ -343,8 +343,7 @@ namespace UnityEngine
         /// <summary>
         /// One fixed step: moves non-kinematic bodies (velocity slowing to rest), then sends
         /// OnTriggerEnter/Stay/Exit(Collider) for overlaps involving a trigger and OnCollisionEnter/Stay/Exit(Collision)
-        /// for solid overlaps involving a non-kinematic body. Exit also goes to the survivor when the other side is
-        /// disabled, deactivated or destroyed.
+        /// for solid overlaps involving a non-kinematic body.
         /// </summary>
         public static void Simulate(float step)
         {
@@ -405,7 +404,8 @@ namespace UnityEngine
             var events = new List<(Pair pair, bool trigger, string phase)>();
             foreach (var kv in contacts)
             {
-                if (!now.ContainsKey(kv.Key))
+                // As in the engine, a side that was disabled, deactivated or destroyed gets no Exit.
+                if (!now.ContainsKey(kv.Key) && kv.Key.a.Live && kv.Key.b.Live)
                 {
                     events.Add((kv.Key, kv.Value, "Exit"));
                 }
