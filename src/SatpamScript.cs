@@ -63,8 +63,8 @@ public class SatpamScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Sleeping halts everything, including the pay timer.
-        if (State == SatpamState.Sleeping)
+        // Sleeping or not hired halts everything, including the pay timer.
+        if (State == SatpamState.Sleeping || State == SatpamState.NotHired)
             return;
 
         if(timerPay > 0)
@@ -222,8 +222,8 @@ public class SatpamScript : MonoBehaviour
     {
         targetBomber.Remove(target);
 
-        // Unpaid and Sleeping keep their state so removing a target does not wake the guard.
-        if(targetBomber.Count == 0 && State != SatpamState.Unpaid && State != SatpamState.Sleeping)
+        // Unpaid, Sleeping and NotHired keep their state so removing a target does not wake the guard.
+        if(targetBomber.Count == 0 && State != SatpamState.Unpaid && State != SatpamState.Sleeping && State != SatpamState.NotHired)
         {
             State = SatpamState.WalkBack;
         }

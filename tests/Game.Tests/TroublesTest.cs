@@ -282,6 +282,9 @@ public class TroublesTest : SceneTest
         Punch(hc.transform);
         Assert.True(hc.isDead);
         Assert.Equal(1, Progress(QuestManager.QUEST_SATPAM_1_ID));
+        // The guard is not hired yet: the death does not set him to work, and his pay does not run down.
+        Assert.Equal(SatpamState.NotHired, gm.SatpamScript.State);
+        Assert.Equal(Save.SatpamDuration, gm.SatpamScript.timerPay);
         Assert.True(hc.mesh.GetComponent<Collider>().enabled && !hc.mesh.GetComponent<Rigidbody>().isKinematic);
         PlayerLoop.RunFor(hc.DeathDelay - 0.2f);
         Assert.True(hc != null);
