@@ -63,7 +63,6 @@ public class AudioManager : Singleton<AudioManager>
         {
             _bgmSource.clip = data.SoundClip;
             _bgmSource.volume = data.Volume;
-            _bgmSource.loop = true;
             _bgmSource.Play();
         }
         else
