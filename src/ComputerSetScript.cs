@@ -133,6 +133,10 @@ public class ComputerSetScript : MonoBehaviour
             canvas.transform.LookAt(2 * canvas.transform.position - mainCam.position);
         }
 
+        // The watching timer starts over once the watching child has left the desk.
+        if (bocah1 == null)
+            timerMarahDitonton = 0;
+
         if (State == PCState.Standby && SceneInstance<GameManager>.Instance.IsWarnetOpen)
         {
             timer += Time.deltaTime;
@@ -173,6 +177,10 @@ public class ComputerSetScript : MonoBehaviour
                 State = PCState.Standby;
                 customer = null;
 
+                // A fight still on ends as the kids go.
+                if (bocah1 != null && bocah2 != null && bocah1.state == CustomerState.Berantem)
+                    SelesaiBerantem();
+
                 if (bocah1 != null)
                 {
                     bocah1.Exit();
@@ -185,8 +193,8 @@ public class ComputerSetScript : MonoBehaviour
                     bocah2 = null;
                 }
             }
-            // A single watching child slowly angers the customer; the timer is never reset here,
-            // only when the child leaves the desk.
+            // A single watching child slowly angers the customer; the timer is reset only when the
+            // child leaves the desk.
             if (bocah1 != null && bocah2 == null)
             {
                 if (bocah1.state == CustomerState.OnPC)
@@ -323,6 +331,10 @@ public class ComputerSetScript : MonoBehaviour
 
     public void UsirCustomerBocah()
     {
+        // A fight still on ends as the kids are sent away.
+        if (bocah1 != null && bocah2 != null && bocah1.state == CustomerState.Berantem)
+            SelesaiBerantem();
+
         if (customer != null)
         {
             customer.Exit();

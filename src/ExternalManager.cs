@@ -72,6 +72,7 @@ public class ExternalManager : Singleton<ExternalManager>
         {
             AudioManager.Instance.ResumeBGM();
         };
+        _AdsUnity.ShowRewardedAds(actionSuccess, actionFail, _adType);
     }
     #endregion
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using StarterAssets;
 using UnityEngine;
 using UnityEngine.Events;
@@ -37,7 +38,7 @@ public class GameManager : SceneInstance<GameManager>
     public NPCListrikScript TukangListrikScript;
     public ShamanScript ShamanScript;
 
-    /// <summary>Holds every placed item; its children are what SaveAll stores.</summary>
+    /// <summary>Holds every placed item; its children and the held item are what SaveAll stores.</summary>
     [Header("Warnet")]
     public Transform WarnetItemParent;
     public List<ComputerSetScript> computers = new List<ComputerSetScript>();
@@ -471,8 +472,8 @@ public class GameManager : SceneInstance<GameManager>
     }
 
     /// <summary>
-    /// Stores money, placed objects with their poster and paint IDs, quests, helper timers, walls
-    /// and the clock, then writes the save.
+    /// Stores money, placed objects and the one in the player's hands with their poster and paint
+    /// IDs, quests, helper timers, walls and the clock, then writes the save.
     /// </summary>
     public void SaveAll()
     {
@@ -481,7 +482,10 @@ public class GameManager : SceneInstance<GameManager>
         var objects = new List<GameObject>();
         var posters = new List<string>();
         var paintCans = new List<string>();
-        foreach (Transform child in WarnetItemParent)
+        // A held item sits under the camera holder (PlayerScript); it is stored where it is.
+        var items = WarnetItemParent.Cast<Transform>().ToList();
+        items.AddRange(PlayerScript.GetComponentsInChildren<PickablesScript>().Select(p => p.transform));
+        foreach (Transform child in items)
         {
             objects.Add(child.gameObject);
 

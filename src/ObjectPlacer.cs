@@ -91,8 +91,8 @@ namespace BuildSystem
         }
 
         /// <summary>
-        /// A copy of the prefab with its behaviours off and its colliders as triggers, so it only
-        /// reports overlaps.
+        /// A copy of the prefab with its behaviours off, its colliders as triggers and no item flag,
+        /// so it only reports overlaps and counts as no item to any trigger.
         /// </summary>
         GameObject CreateGhost(GameObject prefab)
         {
@@ -103,6 +103,8 @@ namespace BuildSystem
 
             foreach (Behaviour behaviour in ghost.GetComponentsInChildren<Behaviour>(true))
                 behaviour.enabled = false;
+            foreach (EntityEnumFlag flag in ghost.GetComponentsInChildren<EntityEnumFlag>(true))
+                Destroy(flag);
             foreach (Collider col in ghost.GetComponentsInChildren<Collider>(true))
                 col.isTrigger = true;
             foreach (Rigidbody rb in ghost.GetComponentsInChildren<Rigidbody>(true))

@@ -35,8 +35,12 @@ public class OnTriggerEnterElectricBox : MonoBehaviour, ITriggerEvent
 
     public void Execute()
     {
+        // Locked, it stays shut: the player's interaction is put back in step with it.
         if (_cannotOpenElectricBox)
+        {
+            SceneInstance<GameManager>.Instance.playerInteractScript.HasEntered = false;
             return;
+        }
 
         _isElectricBoxOpen = !_isElectricBoxOpen;
 

@@ -281,6 +281,31 @@ public class CoreJobsTest : SceneTest
     }
 
     [Fact]
+    public void AppWindowsStartClosedAndTheScreensButtonsOpenAndCloseThem()
+    {
+        GameManager gm = LoadWarnet();
+        var op = Object.FindObjectOfType<OPWarnetScreenScript>();
+        GameObject Child(string name) => op.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        gm.dayNightManager.timeOfDay = 23.99f;
+        PlayerLoop.RunFor(1);
+        foreach (var (open, window, close, label) in new[]
+        {
+            ("OpenGaji", "GajiWindow", "CloseGaji", "SatpamPay"), ("OpenRouter", "RouterWindow", "CloseRouter", "Description1"),
+            ("MoneyGameButton", "CasinoWindow", "CloseCasino", "CasinoLowPrice"), ("BlackMarketIcon", "Items", "CloseBlackMarket", "Title"),
+        })
+        {
+            Assert.False(Child(window).activeSelf);
+            Click(op, open);
+            Assert.True(Child(window).activeSelf);
+            Assert.NotEmpty(Child(window).GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == label).text);
+            Click(op, close);
+            Assert.False(Child(window).activeSelf);
+        }
+        Click(op, "PCGameButton");
+        Assert.Equal(3, Object.FindObjectsOfType<UICasinoItem>().Length);
+    }
+
+    [Fact]
     public void KidPairFightsAndDarkensTheOtherDesksUntilOneIsPunched()
     {
         GameManager gm = LoadWarnet();
@@ -304,6 +329,48 @@ public class CoreJobsTest : SceneTest
         Assert.False(effect.isPlaying);
         Assert.Equal(CustomerState.Exit, kid.state);
         Assert.Null(desk.bocah2);
+    }
+
+    [Fact]
+    public void FightEndsWhenItsSessionEndsOrABlackoutSendsTheKidsAway()
+    {
+        GameManager gm = LoadWarnet();
+        gm.percentageChanceSpawnBocahNonton = 0;
+        gm.percentageChanceSpawnBocahBerantem = 100;
+        gm.bocahSMPSpawnChance = 0; // no teacher comes for a pupil
+        var desk = Proposal(gm);
+        var other = gm.computers.Single(c => c != desk);
+        Click(Row(desk), "Accept");
+        Assert.True(RunUntil(() => gm.IsLagiBerantem, 30, 0.1f));
+        desk.timer = desk.billingDuration;
+        PlayerLoop.Tick(0.02f);
+        Assert.False(gm.IsLagiBerantem);
+        Assert.Equal(PCState.Standby, other.State);
+
+        Assert.True(RunUntil(() => desk.State == PCState.WaitBilling, 40, 0.1f));
+        Click(Row(desk), "Accept");
+        Assert.True(RunUntil(() => gm.IsLagiBerantem, 30, 0.1f));
+        gm.IsMatiLampu = true;
+        gm.IsMatiLampu = false;
+        Assert.False(gm.IsLagiBerantem);
+        Assert.All(gm.computers, c => Assert.Equal(PCState.Standby, c.State));
+    }
+
+    [Fact]
+    public void NextSessionsWatcherAngersItsCustomerOnlyAfterItsOwnDelay()
+    {
+        GameManager gm = LoadWarnet();
+        gm.percentageChanceSpawnBocahNonton = 100;
+        gm.bocahSMPSpawnChance = 0; // no teacher comes for a pupil
+        var desk = Proposal(gm);
+        Click(Row(desk), "Accept");
+        Assert.True(RunUntil(() => desk.customer.IsAngry, gm.delayDitontonSampeMarah + 10, 0.1f));
+        desk.timer = desk.billingDuration;
+        Assert.True(RunUntil(() => desk.State == PCState.WaitBilling, 40, 0.1f));
+        Click(Row(desk), "Accept");
+        Assert.True(RunUntil(() => desk.bocah1.state == CustomerState.OnPC, 10, 0.1f));
+        PlayerLoop.RunFor(1, 0.1f);
+        Assert.False(desk.customer.IsAngry);
     }
 
     [Fact]

@@ -161,6 +161,27 @@ public class QuestsTest : QuestSceneTest
     }
 
     [Fact]
+    public void CursedDollLiesInTheWorldAndCarriedToTheWellAtNightFinishesTheShamansChain()
+    {
+        LoadWarnet();
+        GameManager gm = Reload(("Shaman1", 1, true), ("Shaman2", 1, true), ("Shaman3", 0, false));
+        gm.dayNightManager.timeOfDay = 20;
+        Transform doll = Object.FindObjectsOfType<PickablesScript>().Single(p => p.itemToPlace.wishingWellPoint == -1).transform;
+        Stand(gm, doll.position - new Vector3(0, 0.2f, 1.5f), 0, 43);
+        Input.Press(KeyCode.E);
+        PlayerLoop.RunFor(0.4f);
+        Assert.Same(gm.PlayerScript.transform, doll.parent);
+
+        // Placed three metres ahead, in the well's offering area.
+        Stand(gm, Object.FindObjectOfType<WishingWellSceneInstance>().transform.position - new Vector3(0, 0, 2.8f), 0, 21.5f);
+        Input.Press(KeyCode.Mouse0);
+        PlayerLoop.RunFor(3.5f);
+        Assert.True(doll == null);
+        Use(gm.ShamanScript.GetComponent<NPCQuestScript>().interactionTrigger.transform);
+        Assert.True(gm.ShamanScript.isHired);
+    }
+
+    [Fact]
     public void AfterAReloadEachCharacterShowsItsChainsQuestAndAFinishedChainHiresAtOnce()
     {
         LoadWarnet();

@@ -100,7 +100,7 @@ public class SceneHelpersTest : SceneTest
     public void ButtonsClickWithTheirSoundAndImagesTakeHexColoursAndClampedAlpha()
     {
         LoadWarnet();
-        ButtonWithSound button = Object.FindObjectsOfType<ButtonWithSound>().First(b => b.name == "LowTier");
+        ButtonWithSound button = Object.FindObjectsOfType<ButtonWithSound>().First(b => b.name == "OpenGaji");
         AudioSource sfx = Sfx;
         button.OnPointerClick(new PointerEventData(null));
         Assert.Equal("click", sfx.lastPlayed.name);
@@ -255,6 +255,34 @@ public class SceneHelpersTest : SceneTest
         Assert.True(music.isPlaying);
         SaveLoadDataManager.Instance.IsSFXOn = false;
         Assert.True(sfx.mute);
+    }
+
+    /// <summary>An ad watched to the end: told before the game's handler, it reports Finished to it once.</summary>
+    sealed class WatchedAd : IUnityAdsListener
+    {
+        public UnityAdsHandler Handler;
+        public void OnUnityAdsReady(string placementId) { }
+        public void OnUnityAdsDidError(string message) { }
+        public void OnUnityAdsDidStart(string placementId) { }
+
+        public void OnUnityAdsDidFinish(string placementId, ShowResult showResult)
+        {
+            Handler?.OnUnityAdsDidFinish(placementId, ShowResult.Finished);
+            Handler = null;
+        }
+    }
+
+    [Fact]
+    public void FreeMoneyAdIsHandedToTheAdServiceAndWatchedToTheEndPaysAndResumesTheMusic()
+    {
+        var ad = new WatchedAd();
+        Advertisement.AddListener(ad);
+        GameManager gm = LoadWarnet();
+        ad.Handler = SideGamesTest.Get<UnityAdsHandler>(ExternalManager.Instance, "_AdsUnity");
+        float money = gm.Money;
+        Object.FindObjectOfType<OPWarnetScreenScript>().EarnMoney();
+        Assert.Equal(money + 2500000, gm.Money);
+        Assert.True(Music.isPlaying);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using StarterAssets;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -34,6 +35,20 @@ public abstract class SceneTest : IDisposable
     }
 
     protected static Transform Player => GameManager.Instance.playerFirstPersonController.transform;
+
+    /// <summary>Puts the player's feet there facing yaw, then pitches the view with the mouse.</summary>
+    protected static void Stand(GameManager gm, Vector3 feet, float yaw, float pitch = 0)
+    {
+        Transform body = gm.playerFirstPersonController.transform;
+        body.position = feet;
+        body.rotation = Quaternion.Euler(0, yaw, 0);
+        var input = body.GetComponent<StarterAssetsInputs>();
+        float now = gm.PlayerScript.transform.localRotation.eulerAngles.x;
+        input.look = new Vector2(0, pitch - (now > 180 ? now - 360 : now));
+        PlayerLoop.Tick(0.02f);
+        input.look = Vector2.zero;
+        PlayerLoop.Tick(0.02f);
+    }
 
     /// <summary>The AudioManager's one-shot source (its first; the second plays the music).</summary>
     protected static AudioSource Sfx => Singleton<AudioManager>.Instance.GetComponentsInChildren<AudioSource>()[0];

@@ -225,6 +225,19 @@ public class StoryTest : QuestSceneTest
     }
 
     [Fact]
+    public void PrisonBaksoSellerEndsHisCutsceneBesideThePlayer()
+    {
+        LoadWarnet();
+        Reload(Chapter(8, -1));
+        StoryManager story = SceneInstance<StoryManager>.Instance;
+        PlayerLoop.RunFor(3.5f);
+        Use(story.tukangBaksoPenjaraQuestInteractionTrigger);
+        PlayerLoop.RunFor(4.5f);
+        Assert.Equal(story.playerPrisonPos.position, PlayerAt);
+        Assert.InRange(Vector3.Distance(PlayerAt, story.tukangBaksoPenjara.transform.position), 1, 3);
+    }
+
+    [Fact]
     public void ReloadRebuildsTheSceneForTheSavedQuest()
     {
         LoadWarnet();

@@ -78,6 +78,22 @@ public class TroublesTest : SceneTest
     }
 
     [Fact]
+    public void ElectricBoxPressedWhileLockedStaysShutWhenThePlayerLeavesAfterABlackout()
+    {
+        GameManager gm = LoadWarnet();
+        var box = Object.FindObjectOfType<OnTriggerEnterElectricBox>();
+        Player.position = box.transform.position - Vector3.up;
+        Press(KeyCode.E);
+        gm.IsMatiLampu = true;
+        Press(KeyCode.E);
+        Assert.True(box.AmogusPanel.activeSelf);
+        Press(KeyCode.E);
+        Player.position = Vector3.zero;
+        PlayerLoop.Tick(0.02f);
+        Assert.False(box.AmogusPanel.activeSelf || gm.PlayerScript.IsDisableFirstPerson);
+    }
+
+    [Fact]
     public void WiresMustTotalExactlyFourReopeningRestartsThemAndADeskFinishedInTheDarkStartsDark()
     {
         GameManager gm = LoadWarnet();
@@ -149,6 +165,7 @@ public class TroublesTest : SceneTest
         Assert.True(guard.canvasReaction.activeSelf);
 
         gm.Money = 100000;
+        Click("OpenGaji");
         Click("PaySatpam");
         Assert.Equal("duck", Sfx.lastPlayed.name);
         Assert.Equal(SatpamState.Unpaid, guard.State);
@@ -225,6 +242,7 @@ public class TroublesTest : SceneTest
     {
         GameManager gm = LoadWarnet();
         var antenna = Object.FindObjectsOfType<Transform>(true).First(t => t.name == "Antenna1").gameObject;
+        Click("OpenRouter");
         Assert.Equal("20%", Text("Chance"));
         gm.Money = 1999999;
         Click("BuyRouter0");
@@ -237,6 +255,7 @@ public class TroublesTest : SceneTest
         Assert.True(antenna.activeSelf);
         Assert.Equal("12%", Text("Chance"));
         LoadWarnet();
+        Click("OpenRouter");
         Assert.Equal("12%", Text("Chance"));
     }
 

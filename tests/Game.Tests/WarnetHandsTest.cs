@@ -1,6 +1,5 @@
 using System.Linq;
 using BuildSystem;
-using StarterAssets;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -8,20 +7,6 @@ using Object = UnityEngine.Object;
 /// <summary>The player's hands: pick up, place, throw, punch and the interaction triggers (job 11).</summary>
 public class WarnetHandsTest : SceneTest
 {
-    /// <summary>Puts the player's feet there facing yaw, then pitches the view with the mouse.</summary>
-    static void Stand(GameManager gm, Vector3 feet, float yaw, float pitch = 0)
-    {
-        Transform body = gm.playerFirstPersonController.transform;
-        body.position = feet;
-        body.rotation = Quaternion.Euler(0, yaw, 0);
-        var input = body.GetComponent<StarterAssetsInputs>();
-        float now = gm.PlayerScript.transform.localRotation.eulerAngles.x;
-        input.look = new Vector2(0, pitch - (now > 180 ? now - 360 : now));
-        PlayerLoop.Tick(0.02f);
-        input.look = Vector2.zero;
-        PlayerLoop.Tick(0.02f);
-    }
-
     static GameObject Spawn(string id, Vector3 at) =>
         Object.Instantiate(SceneInstance<DataManager>.Instance.GetBuildItemPrefab(id).Prefab, at, Quaternion.identity);
 
@@ -99,6 +84,21 @@ public class WarnetHandsTest : SceneTest
         Assert.True(ball != null && destroyed == 0);
         PlayerLoop.RunFor(0.2f);
         Assert.True(ball == null && destroyed == 1);
+    }
+
+    [Fact]
+    public void PreviewOfTheHeldItemDeliversNothingToTheCharacterItFaces()
+    {
+        GameManager gm = LoadWarnet();
+        QuestManager.Instance.StartQuest(QuestManager.QUEST_EMAK_2_ID);
+        Transform sandal = Object.FindObjectsOfType<EntityEnumFlag>().Single(f => f.EntityEnum == EntityEnum.Sendal).transform;
+        Stand(gm, sandal.position + new Vector3(0, -0.2f, 1.5f), 180, 43);
+        Input.Press(KeyCode.E);
+        PlayerLoop.RunFor(0.4f);
+        Stand(gm, gm.emakScript.transform.position - new Vector3(0, 0, 2.6f), 0);
+        PlayerLoop.RunFor(0.1f);
+        Assert.Equal(0, Progress(QuestManager.QUEST_EMAK_2_ID));
+        Assert.Same(gm.PlayerScript.transform, sandal.parent);
     }
 
     [Fact]

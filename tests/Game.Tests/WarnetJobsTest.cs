@@ -95,13 +95,14 @@ public class WarnetJobsTest : SceneTest
         GameManager gm = LoadWarnet();
         var market = Object.FindObjectOfType<BlackMarketManager>();
         GameObject icon = Object.FindObjectsOfType<Transform>(true).First(t => t.name == "BlackMarketIcon").gameObject;
-        ShopUIContent camera = market.GetComponentsInChildren<ShopUIContent>()[1];
-        Assert.Equal(new[] { "Kamera", "Lp3.000.000" }, camera.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
         Assert.False(icon.activeSelf);
 
         gm.dayNightManager.timeOfDay = 23.99f;
         PlayerLoop.RunFor(1);
         Assert.True(icon.activeSelf);
+        Click(icon.transform.parent, "BlackMarketIcon");
+        ShopUIContent camera = market.GetComponentsInChildren<ShopUIContent>()[1];
+        Assert.Equal(new[] { "Kamera", "Lp3.000.000" }, camera.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
         int items = gm.WarnetItemParent.childCount;
         Click(camera, "Buy");
         Assert.Equal("duck", Sfx.lastPlayed.name);
@@ -137,6 +138,21 @@ public class WarnetJobsTest : SceneTest
         Transform bought = gm.WarnetItemParent.Cast<Transform>().Last();
         Assert.Equal("monitor-2", bought.GetComponent<PickablesScript>().itemToPlace.name);
         Assert.Contains(bought.position, shop.ItemSpawnerParent.Cast<Transform>().Select(s => s.position));
+    }
+
+    [Fact]
+    public void ItemBoughtIntoTheFirstSpawnerIsFreeToPickUp()
+    {
+        GameManager gm = LoadWarnet();
+        ShopInstance shop = SceneInstance<ShopInstance>.Instance;
+        gm.Money = 100000;
+        Click(shop.ShopItemPriceText[0].transform.parent, "Buy");
+        Transform bought = gm.WarnetItemParent.Cast<Transform>().Last();
+        bought.position = shop.ItemSpawnerParent.GetChild(0).position;
+        Stand(gm, bought.position - new Vector3(0, 0.5f, 1.5f), 0, 36.25f);
+        Input.Press(KeyCode.E);
+        PlayerLoop.RunFor(0.4f);
+        Assert.Same(gm.PlayerScript.transform, bought.parent);
     }
 
     [Fact]
@@ -250,6 +266,26 @@ public class WarnetJobsTest : SceneTest
         Assert.False(gm.pauseMenu.gameObject.activeSelf || gm.settingsMenu.gameObject.activeSelf);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.True(gm.dayNightManager.timeOfDay > clock);
+    }
+
+    [Fact]
+    public void ItemHeldWhenLeavingThroughThePauseMenuIsSavedWhereItIs()
+    {
+        GameManager gm = LoadWarnet();
+        var aquarium = Object.Instantiate(SceneInstance<DataManager>.Instance.GetBuildItemPrefab("akuarium").Prefab, new Vector3(0, 1.6f, 2.5f),
+            Quaternion.identity, gm.WarnetItemParent).transform;
+        PlayerLoop.Tick(0.02f);
+        Input.Press(KeyCode.E);
+        PlayerLoop.RunFor(0.4f);
+        Vector3 held = aquarium.position;
+        Input.Press(KeyCode.Escape);
+        PlayerLoop.Tick(0.02f);
+        Click(gm.pauseMenu, "MainMenu");
+        Assert.True(RunUntil(() => Object.FindObjectOfType<MainMenuScript>() != null, 5));
+
+        gm = LoadWarnet();
+        Transform saved = gm.WarnetItemParent.GetComponentsInChildren<PickablesScript>().Single(p => p.itemToPlace.name == "akuarium").transform;
+        Assert.True(Vector3.Distance(held, saved.position) < 0.01f);
     }
 
     [Fact]
