@@ -145,9 +145,10 @@ public class WarnetJobsTest : SceneTest
     {
         GameManager gm = LoadWarnet();
         ShopInstance shop = SceneInstance<ShopInstance>.Instance;
-        gm.Money = 100000;
+        gm.Money = 400000;
         Click(shop.ShopItemPriceText[0].transform.parent, "Buy");
         Transform bought = gm.WarnetItemParent.Cast<Transform>().Last();
+        Assert.Equal(0, gm.Money);
         bought.position = shop.ItemSpawnerParent.GetChild(0).position;
         Stand(gm, bought.position - new Vector3(0, 0.5f, 1.5f), 0, 36.25f);
         Input.Press(KeyCode.E);
@@ -277,6 +278,7 @@ public class WarnetJobsTest : SceneTest
         PlayerLoop.Tick(0.02f);
         Input.Press(KeyCode.E);
         PlayerLoop.RunFor(0.4f);
+        Assert.Same(gm.PlayerScript.transform, aquarium.parent);
         Vector3 held = aquarium.position;
         Input.Press(KeyCode.Escape);
         PlayerLoop.Tick(0.02f);
