@@ -177,21 +177,8 @@ public class ComputerSetScript : MonoBehaviour
                 State = PCState.Standby;
                 customer = null;
 
-                // A fight still on ends as the kids go.
-                if (bocah1 != null && bocah2 != null && bocah1.state == CustomerState.Berantem)
-                    SelesaiBerantem();
-
-                if (bocah1 != null)
-                {
-                    bocah1.Exit();
-                    bocah1 = null;
-                }
-
-                if (bocah2 != null)
-                {
-                    bocah2.Exit();
-                    bocah2 = null;
-                }
+                // The kids go as the customer has: a fight still on ends with them.
+                UsirCustomerBocah();
             }
             // A single watching child slowly angers the customer; the timer is reset only when the
             // child leaves the desk.
