@@ -248,8 +248,8 @@ public class CasinoManager : SceneInstance<CasinoManager>{
         for (var i = casinoItem.Length - 1; i > 0; i--)
         {
             // The int overload of Random.Range excludes its max, so randomIndex is between 0 and
-            // i-1.
-            var randomIndex = Random.Range(0, i);
+            // i, and a card may keep its place.
+            var randomIndex = Random.Range(0, i + 1);
 
             var temp = casinoItem[i];
             casinoItem[i] = casinoItem[randomIndex];

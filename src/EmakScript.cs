@@ -320,7 +320,9 @@ public class EmakScript : MonoBehaviour
 
     public void NightStarts()
     {
-        // Clearing the queue at night stops chases that were already under way.
+        // Clearing the queue at night stops chases that were already under way; the chat cycle
+        // ends too, so she rests at her night spot.
+        currNgobrolIdx = -1;
         targetBocah.Clear();
         State = EmakState.WalkBack;
     }

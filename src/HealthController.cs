@@ -99,7 +99,7 @@ public class HealthController : MonoBehaviour
         {
             Health -= reduce;
             // The isDead check fires OnDead and the ragdoll once, even if damage keeps arriving
-            // below zero.
+            // below zero; hits on the dead fire no OnHit.
             if (Health <= 0 && !isDead)
             {
                 isDead = true;
@@ -110,7 +110,7 @@ public class HealthController : MonoBehaviour
                     DestroyDelay(DeathDelay);
                 }
             }
-            else
+            else if (!isDead)
             {
                 OnHit?.Invoke();
             }

@@ -112,12 +112,19 @@ public class NPCQuestScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike Start, no null check on the lookup and the trigger is always enabled, Story type
-    /// included.
+    /// Unlike Start, the trigger is always enabled, Story type included. A chain with no quest left
+    /// has its trigger and canvas switched off, as in Start.
     /// </summary>
     public void RefreshCurrQuest(string questID = "Chapter1-1")
     {
         var currqd = Singleton<QuestManager>.Instance.GetQuestDataOngoingProgress(questID);
+        if (currqd == null)
+        {
+            _currentQuest = null;
+            interactionTrigger.SetActive(false);
+            canvas.gameObject.SetActive(false);
+            return;
+        }
         _currentQuest = Singleton<QuestManager>.Instance.GetQuestNPC(currqd.QuestID);
         if (Singleton<QuestManager>.Instance.IsQuestStarted(currqd.QuestID))
         {

@@ -104,9 +104,9 @@ public class ShamanScript : MonoBehaviour
                 if (targetObject.Count <= 0 || !isHired)
                 {
                     Transform nextPos;
-                    // At night the hired post is idlePos, otherwise notHiredPos; by day
+                    // By day the hired post is idlePos, otherwise notHiredPos; at night
                     // nightIdlePos is used.
-                    if(SceneInstance<GameManager>.Instance.dayNightManager.IsNight)
+                    if(!SceneInstance<GameManager>.Instance.dayNightManager.IsNight)
                     {
                         nextPos = isHired ? idlePos : notHiredPos;
                     }
@@ -212,7 +212,7 @@ public class ShamanScript : MonoBehaviour
 
     public void SetHiredAtStart()
     {
-        // Places by day at idlePos and at night at nightIdlePos, unlike the WalkBack choice.
+        // Places by day at idlePos and at night at nightIdlePos, as WalkBack does.
         if(SceneInstance<GameManager>.Instance.dayNightManager.IsNight == false)
         {
             transform.position = idlePos.position;

@@ -53,6 +53,10 @@ public class MayorBossScript : MonoBehaviour
                 audio.clip = danceSfx;
                 audio.Play();
             }
+            else if (_state == MayorBossState.Dead)
+            {
+                nmAgent.enabled = false;
+            }
         }
     }
     NavMeshAgent nmAgent;
@@ -231,18 +235,20 @@ public class MayorBossScript : MonoBehaviour
         }
     }
     /// <summary>
-    /// Called from the hit animation's end event; without it the boss stays in HittingPlayer.
+    /// Called from the hit animation's end event; without it the boss stays in HittingPlayer. A boss
+    /// killed during the hit stays dead.
     /// </summary>
     public void FinishHitAnimEvent() {
-        State = MayorBossState.WalkToPlayer;
+        if (State != MayorBossState.Dead)
+            State = MayorBossState.WalkToPlayer;
     }
     void SpawnDanceBomb()
     {
         Instantiate(danceBombPrefab, targetedDefendPos.danceBombPos.position, danceBombPrefab.transform.rotation);
     }
     /// <summary>
-    /// StoryManager is told before the state changes, and no Update branch handles Dead, so the
-    /// boss goes still.
+    /// StoryManager is told before the state changes; Dead stops the agent and no Update branch
+    /// handles it, so the boss goes still.
     /// </summary>
     void Dead() {
         SceneInstance<StoryManager>.Instance.BossDies();

@@ -199,6 +199,9 @@ public class StoryTest : QuestSceneTest
         {
             Punch();
         }
+        // A hit animation ending after his death does not bring him back.
+        boss.FinishHitAnimEvent();
+        Assert.Equal(MayorBossState.Dead, boss.State);
         PlayerLoop.RunFor(2);
         Assert.False(story.bossFightStuff.activeSelf);
         Assert.NotNull(Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name.StartsWith("TimelineBossFightEnds")));

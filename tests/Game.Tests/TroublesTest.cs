@@ -431,11 +431,11 @@ public class TroublesTest : SceneTest
 
         gm.UnlockNPC(QuestNPCType.Shaman);
         Assert.True(RunUntil(() => shaman.State == EmakState.Idle, 15));
-        Assert.True(Vector3.Distance(shaman.idlePos.position, shaman.transform.position) < 0.3f);
+        Assert.True(Vector3.Distance(shaman.nightIdlePos.position, shaman.transform.position) < 0.3f);
         gm.dayNightManager.timeOfDay = 7;
         Assert.True(RunUntil(() => shaman.State == EmakState.WalkBack, 0.1f));
         Assert.True(RunUntil(() => shaman.State == EmakState.Idle, 15));
-        Assert.True(Vector3.Distance(shaman.nightIdlePos.position, shaman.transform.position) < 0.3f);
+        Assert.True(Vector3.Distance(shaman.idlePos.position, shaman.transform.position) < 0.3f);
     }
 
     [Fact]
