@@ -4,8 +4,9 @@ public class CheckLayerInLayerMask
 {
     public static bool CheckLayerName(LayerMask layerMask, string layerName)
     {
-        // Unknown names give -1, and 1 << -1 tests bit 31.
-        return (layerMask.value & 1 << LayerMask.NameToLayer(layerName)) != 0;
+        // Unknown names give -1, which no mask holds.
+        int layer = LayerMask.NameToLayer(layerName);
+        return layer >= 0 && (layerMask.value & 1 << layer) != 0;
     }
     
     public static bool CheckLayer(LayerMask layerMask, int layer)

@@ -285,19 +285,20 @@ public class ComputerSetScript : MonoBehaviour
               SceneInstance<GameManager>.Instance.customerSpawner.currBocahSDSpawned < SceneInstance<GameManager>.Instance.customerSpawner.bocahSDMaxSpawnLimit - 1)
             {
                 bocah1 = SceneInstance<GameManager>.Instance.customerSpawner.SpawnBocahNonton(bocahPos1, this).GetComponent<BocahNPCScript>();
-                // The second child arrives one second later.
+                // The second child arrives one second later, if the session still runs.
                 LeanTween.delayedCall(1, () =>
                 {
-                    bocah2 = SceneInstance<GameManager>.Instance.customerSpawner.SpawnBocahNonton(bocahPos2, this).GetComponent<BocahNPCScript>();
+                    if (State == PCState.InUse)
+                        bocah2 = SceneInstance<GameManager>.Instance.customerSpawner.SpawnBocahNonton(bocahPos2, this).GetComponent<BocahNPCScript>();
                 });
             }
 
             if (customer.isBocahSMP && !SceneInstance<GameManager>.Instance.dayNightManager.IsNight)
             {
-                // Unlike the child roll, this one spans 0..99 and uses <=, so a chance of 0 still
-                // fires on a roll of 0.
+                // Unlike the child roll, this one spans 0..99 and uses <, so a chance of 0 never
+                // fires and 100 always does.
                 var spawnGuruRoll = UnityEngine.Random.Range(0, 100);
-                if (spawnGuruRoll <= SceneInstance<GameManager>.Instance.guruSpawnShance)
+                if (spawnGuruRoll < SceneInstance<GameManager>.Instance.guruSpawnShance)
                 {
                     SceneInstance<GameManager>.Instance.customerSpawner.SpawnGuru(customer.transform, this);
                 }
@@ -807,7 +808,8 @@ public class ComputerSetScript : MonoBehaviour
                 if (!SceneInstance<GameManager>.Instance.IsLagiBerantem)
                 {
                     UsirCustomerBocah();
-                    State = PCState.Standby;
+                    // In a blackout the desk stays dark.
+                    State = SceneInstance<GameManager>.Instance.IsMatiLampu ? PCState.MatiListrik : PCState.Standby;
                 }
                 else
                 {

@@ -178,7 +178,7 @@ public class CustomerNPCScript : SpecialNPCParentScript
         base.Kabur();
         anim.SetBool("Sit", false);
         if(reactionCanvas.gameObject.activeSelf)
-            LeanTween.delayedCall(gameObject, reactionCanvas.activeDuration, () => reactionCanvas.gameObject.SetActive(false));
+            LeanTween.delayedCall(reactionCanvas.gameObject, reactionCanvas.activeDuration, () => reactionCanvas.gameObject.SetActive(false));
     }
 
     /// <summary>
@@ -220,8 +220,7 @@ public class CustomerNPCScript : SpecialNPCParentScript
 
     private void OnDestroy()
     {
-        // Cancels tweens keyed to this object so delayed calls made from Kabur do not run after it
-        // is destroyed.
+        // Cancels tweens keyed to this object so none runs after it is destroyed.
         LeanTween.cancel(gameObject);
     }
 }

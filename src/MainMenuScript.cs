@@ -24,7 +24,7 @@ public class MainMenuScript : MonoBehaviour
         
         versionText.text = "v" + Application.version;
         
-        #if UNITY_IOS || PLATFORM_ANDROID || UNITY_EDITOR
+        #if !(UNITY_IOS || PLATFORM_ANDROID) || UNITY_EDITOR
             tempHint.SetActive(true);
             ExitButton.SetActive(true);
             hapusData.SetActive(true);

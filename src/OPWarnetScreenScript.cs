@@ -62,7 +62,7 @@ public class OPWarnetScreenScript : MonoBehaviour
         // Each button stays visible only while its ad reports ready.
         _freeMoneyBtn.SetActive(Singleton<ExternalManager>.Instance.IsAdvertisementReady(AdType.FreeMoney));
         _freeDekorBtn.SetActive(Singleton<ExternalManager>.Instance.IsAdvertisementReady(AdType.FreeDekor));
-        _midnightBtn.SetActive(Singleton<ExternalManager>.Instance.IsAdvertisementReady(AdType.FreeMoney));
+        _midnightBtn.SetActive(Singleton<ExternalManager>.Instance.IsAdvertisementReady(AdType.Midnight));
     }
 
     public void EarnMoney()

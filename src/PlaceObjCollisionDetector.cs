@@ -30,15 +30,15 @@ public class PlaceObjCollisionDetector : MonoBehaviour
         objPlacer.isGhostColliding = true;
         foreach (MeshRenderer meshRenderer in meshes)
         {
-            // Reading .materials returns instanced copies; the array must be written back for the
-            // swap to take effect.
-            Material[] materials = meshRenderer.materials;
+            // Reading .sharedMaterials makes no instanced copies; the array must be written back
+            // for the swap to take effect.
+            Material[] materials = meshRenderer.sharedMaterials;
 
             for (int i = 0; i < materials.Length; i++)
             {
                 materials[i] = unplaceableMat;
             }
-            meshRenderer.materials = materials;
+            meshRenderer.sharedMaterials = materials;
         }
     }
 
@@ -47,13 +47,13 @@ public class PlaceObjCollisionDetector : MonoBehaviour
         objPlacer.isGhostColliding = false;
         foreach (MeshRenderer meshRenderer in meshes)
         {
-            Material[] materials = meshRenderer.materials;
+            Material[] materials = meshRenderer.sharedMaterials;
 
             for (int i = 0; i < materials.Length; i++)
             {
                 materials[i] = placeableMat;
             }
-            meshRenderer.materials = materials;
+            meshRenderer.sharedMaterials = materials;
         }
     }
 }

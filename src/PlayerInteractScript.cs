@@ -23,8 +23,9 @@ public class PlayerInteractScript : MonoBehaviour
 
         if (triggerEvent != null)
         {
-            // The latest trigger entered replaces the previous one; overlapping triggers are not
-            // stacked.
+            // The latest trigger entered replaces the previous one, whose open interaction is
+            // closed first; overlapping triggers are not stacked.
+            ExitInteract();
             _currentTriggerEvent = triggerEvent;
         }
     }
@@ -33,9 +34,8 @@ public class PlayerInteractScript : MonoBehaviour
     {
         ITriggerEvent triggerEvent = other.GetComponent<ITriggerEvent>();
 
-        // Leaving any ITriggerEvent collider clears the current one, even if it belongs to a
-        // different trigger.
-        if (triggerEvent != null && _currentTriggerEvent != null)
+        // Only leaving the current trigger clears it.
+        if (triggerEvent != null && triggerEvent == _currentTriggerEvent)
         {
             if (HasEntered)
             {

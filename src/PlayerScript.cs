@@ -447,8 +447,8 @@ public class PlayerScript : MonoBehaviour
 
                     heldObj.GetComponent<PickablesScript>().Thrown();
 
-                    // Cleared straight away while the layer restore waits a physics step; it reads
-                    // heldObjLayers, so a new pickup before then would overwrite that list.
+                    // Cleared straight away while the layer restore waits a physics step; it keeps
+                    // its own copy of heldObjLayers, so a new pickup before then is safe.
                     heldObj = null;
                 }
             }
@@ -487,6 +487,9 @@ public class PlayerScript : MonoBehaviour
 
     IEnumerator RestoreObjectPropertiesAndLayers(GameObject obj, bool restoreToDefaultLayer = false)
     {
+        // A copy under the field's name: a pickup during the wait refills the field for its own
+        // object.
+        List<int> heldObjLayers = new List<int>(this.heldObjLayers);
         // Waits one physics step so the object is positioned before it collides with the world
         // again.
         yield return new WaitForFixedUpdate();

@@ -33,14 +33,15 @@ public class PlayerSaveData
     public List<SavedWallPaintData> ListSavedWallPaintData = new List<SavedWallPaintData>();
     public float CurrentTime = 9;
     /// <summary>
-    /// The lists are assigned by reference, so the copy and the source share them; fields not
-    /// assigned here keep their initializer defaults.
+    /// The quests, skills and posters are copied, so progress made on the copy leaves the source as
+    /// it was; the objects list is only ever replaced, never changed in place. Fields not assigned
+    /// here keep their initializer defaults.
     /// </summary>
     public PlayerSaveData(PlayerSaveData playerSaveData){
         WarnetObjects = playerSaveData.WarnetObjects;
-        QuestDatas = playerSaveData.QuestDatas;
-        ListSkills = playerSaveData.ListSkills;
-        ListPosters = playerSaveData.ListPosters;
+        QuestDatas = playerSaveData.QuestDatas.ConvertAll(q => new QuestData { QuestID = q.QuestID, CurrentProgress = q.CurrentProgress, isClaimed = q.isClaimed });
+        ListSkills = new List<string>(playerSaveData.ListSkills);
+        ListPosters = new List<string>(playerSaveData.ListPosters);
         FinishEnding1 = playerSaveData.FinishEnding1;
         Money = playerSaveData.Money;
         SatpamDuration = playerSaveData.SatpamDuration;

@@ -308,8 +308,7 @@ public class SaveLoadDataManager : Singleton<SaveLoadDataManager>
     }
     
     /// <summary>
-    /// Appends every default quest missing from the player's list. The match uses string Contains,
-    /// so a saved id "Listrik10" counts as containing the default "Listrik1".
+    /// Appends every default quest missing from the player's list, matched by exact id.
     /// </summary>
     public void CheckQuestData()
     {
@@ -319,7 +318,7 @@ public class SaveLoadDataManager : Singleton<SaveLoadDataManager>
         List<QuestData> missingDatas = new List<QuestData>();
         foreach (QuestData questData in _defaultSaveData.QuestDatas)
         {
-            if (PlayerSaveData.QuestDatas.Find(x => x.QuestID.Contains(questData.QuestID)) == null)
+            if (PlayerSaveData.QuestDatas.Find(x => x.QuestID == questData.QuestID) == null)
                 missingDatas.Add(questData);
         }
 

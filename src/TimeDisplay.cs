@@ -6,7 +6,8 @@ public class TimeDisplay : MonoBehaviour
     public TextMeshProUGUI text;
     
     /// <summary>
-    /// Subscribes once in Start and unsubscribes in OnDisable.
+    /// Subscribes once in Start and unsubscribes in OnDestroy, so a hidden clock is still right
+    /// when shown again.
     /// </summary>
     void Start()
     {
@@ -16,7 +17,7 @@ public class TimeDisplay : MonoBehaviour
         }
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         if (SceneInstance<GameManager>.Instance)
         {

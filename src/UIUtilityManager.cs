@@ -208,12 +208,12 @@ public class UIUtilityManager : Singleton<UIUtilityManager>
 
     public void DoneLoaderScreen()
     {
-        // Hides the loader only when a timeout is still pending.
+        // Hides the loader, cancelling its timeout if one is still pending.
         if (_ltLoaderScreen != -1)
         {
             LeanTween.cancel(_ltLoaderScreen);
             _ltLoaderScreen = -1;
-            _loaderScreenGO.SetActive(false);
         }
+        _loaderScreenGO.SetActive(false);
     }
 }

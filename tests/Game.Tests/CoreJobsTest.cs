@@ -59,8 +59,9 @@ public class CoreJobsTest : SceneTest
         LoadMainMenu();
         var menu = Object.FindObjectOfType<MainMenuScript>();
         var panel = Object.FindObjectsOfType<AnimationOpenClose>(true).Single(a => a.name == "ConfirmDelete").gameObject;
-        // OpenMenu and QuitGame are what the delete-data and quit buttons call (hidden in this PC build).
-        menu.OpenMenu();
+        // This PC build shows its delete-data and quit buttons and the hint.
+        Assert.True(menu.hapusData.activeSelf && menu.tempHint.activeSelf);
+        Click(menu, "DeleteData");
         Assert.True(panel.activeSelf);
         Click(panel.transform, "No");
         Assert.True(RunUntil(() => !panel.activeSelf, 1));
@@ -68,12 +69,18 @@ public class CoreJobsTest : SceneTest
         var data = SaveLoadDataManager.Instance;
         data.SetMoney(999, true);
         Assert.NotEmpty(Directory.GetFiles(SaveFolder));
-        menu.OpenMenu();
+        Click(menu, "DeleteData");
         Click(panel.transform, "Yes");
         Assert.Empty(Directory.GetFiles(SaveFolder));
         Assert.Equal(50000, data.PlayerSaveData.Money);
+        // Progress made after a reset is gone at the next one.
+        data.AddItemOwned("poster-1");
+        data.PlayerSaveData.QuestDatas[0].AddProgress();
+        Click(panel.transform, "Yes");
+        Assert.Empty(data.PlayerSaveData.ListSkills);
+        Assert.False(data.PlayerSaveData.QuestDatas[0].IsQuestStarted());
 
-        menu.QuitGame();
+        Click(menu, "Quit");
         Assert.True(Application.quitRequested);
     }
 

@@ -230,6 +230,9 @@ public class SceneHelpersTest : SceneTest
         ui.StartLoaderScreen();
         ui.DoneLoaderScreen();
         Assert.False(loader.activeSelf);
+        ui.StartLoaderScreen(-1);
+        ui.DoneLoaderScreen();
+        Assert.False(loader.activeSelf);
     }
 
     [Fact]

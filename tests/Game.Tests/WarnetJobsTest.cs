@@ -58,6 +58,10 @@ public class WarnetJobsTest : SceneTest
         Assert.False(day.IsNight);
         PlayerLoop.RunFor(3);
         Assert.Equal("18:01", clock.text);
+        clock.gameObject.SetActive(false);
+        clock.gameObject.SetActive(true);
+        PlayerLoop.RunFor(1);
+        Assert.Equal("18:02", clock.text);
         Assert.True(day.IsNight);
         Assert.True(streetLight.activeSelf);
         Assert.Equal("nightambience", Music.clip.name);
