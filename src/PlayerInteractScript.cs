@@ -25,7 +25,8 @@ public class PlayerInteractScript : MonoBehaviour
         {
             // The latest trigger entered replaces the previous one, whose open interaction is
             // closed first; overlapping triggers are not stacked.
-            ExitInteract();
+            if (triggerEvent != _currentTriggerEvent)
+                ExitInteract();
             _currentTriggerEvent = triggerEvent;
         }
     }
