@@ -42,7 +42,7 @@ public class CustomerReactionCanvasScript : MonoBehaviour
         // otherwise, and 1,500 shows "1.5K".
         if (num >= 1000000)
         {
-            hasil = Math.Round(num / 1000000, 2).ToString() + (SaveLoadDataManager.Instance.PlayerSaveData.LanguageUsed == Language.English ? "M" : "Jt"); ;
+            hasil = Math.Round(num / 1000000, 2).ToString() + (SaveLoadDataManager.Instance.PlayerSaveData.LanguageUsed == Language.English ? "M" : "Jt");
         }
         else if (num >= 1000)
         {
