@@ -30,12 +30,12 @@ public class BillingPrefab : MonoBehaviour
     public Button Accept;
     public Button Reject;
 
-    public void SetBillingProposal(float val, float durationHours)
+    public void SetBillingProposal(float price, float durationHours)
     {
         // Entry order must follow the Language enum, with index 0 as English and index 1 as
         // Indonesian.
         ProposalText.stringText = new string[] { durationHours + " hours", "Paket " + durationHours + " jam" };
-        PriceText.text = "Lp" + TextFormat.CurrencyDigit(val); 
+        PriceText.text = "Lp" + TextFormat.CurrencyDigit(price); 
     }
 
     public void SetBillingState(PCState pCState)
@@ -72,14 +72,14 @@ public class BillingPrefab : MonoBehaviour
 
     }
 
-    public void UpdateBilling(float val, float val2)
+    public void UpdateBilling(float remainingSeconds, float totalSeconds)
     {
         // Shows only minutes and seconds, so whole hours are dropped; for example 3725 seconds
         // shows as "02:05".
-        TimeSpan t = TimeSpan.FromSeconds(val);
+        TimeSpan t = TimeSpan.FromSeconds(remainingSeconds);
         string formatted = string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds);
-        // val2 must be non-zero, or the slider gets NaN or infinity.
-        BillingFill.value = val / val2;
+        // totalSeconds must be non-zero, or the slider gets NaN or infinity.
+        BillingFill.value = remainingSeconds / totalSeconds;
         DurationText.text = formatted;
     }
 }
