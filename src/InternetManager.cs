@@ -102,17 +102,17 @@ public class InternetManager : SceneInstance<InternetManager>
         _chance.text = SceneInstance<GameManager>.Instance.GetCalculatedPercentage().ToString() + "%";
     }
 
-    public void PurchaseSpecialItem(int val)
+    public void PurchaseSpecialItem(int index)
     {
         // Purchase is checked against the current money. Only on success is the item used, marked
         // sold, charged and saved.
-        if (ShopItemUnlockables[val].CheckPurchase(out _, SceneInstance<GameManager>.Instance.Money))
+        if (ShopItemUnlockables[index].CheckPurchase(out _, SceneInstance<GameManager>.Instance.Money))
         {
             // Owned first: UseItem refreshes the chance shown, which counts owned upgrades.
-            SaveLoadDataManager.Instance.AddItemOwned(ShopItemUnlockables[val].ItemID, true);
-            ShopItemUnlockables[val].UseItem();
-            SoldPanel[val].SetActive(true);
-            SceneInstance<GameManager>.Instance.Money -= ShopItemUnlockables[val].Price;
+            SaveLoadDataManager.Instance.AddItemOwned(ShopItemUnlockables[index].ItemID, true);
+            ShopItemUnlockables[index].UseItem();
+            SoldPanel[index].SetActive(true);
+            SceneInstance<GameManager>.Instance.Money -= ShopItemUnlockables[index].Price;
 
             Singleton<AudioManager>.Instance.PlayAudio("cash");
         }
