@@ -185,10 +185,10 @@ public class CustomerNPCScript : SpecialNPCParentScript
     /// Stores the unpaid bill so that punching the runner can still collect it; the layer and tag
     /// changes make the runner a target for interaction.
     /// </summary>
-    public void Kabur(float billing, float bonus)
+    public void Kabur(float billingDuration, float bonus)
     {
         Kabur();
-        billingDur = billing;
+        billingDur = billingDuration;
         this.bonus = bonus;
         gameObject.layer = LayerMask.NameToLayer("InteractableNPC");
         tag = "CustomerKabur";
