@@ -305,7 +305,7 @@ public class EmakScript : MonoBehaviour
         }
 
         State = EmakState.Idle;
-        isHired = true; ;
+        isHired = true;
     }
 
     public void DayStarts()
