@@ -141,8 +141,8 @@ public class NPCTuyulScript : MonoBehaviour
                 SceneInstance<GameManager>.Instance.Money += moneyDicolong;
 
                 string curr = TextFormat.CurrencyDigit(moneyDicolong);
-                string[] blyat = { "You got your money back! Lp" + curr, "Duitmu kembali " + curr };
-                Singleton<UIUtilityManager>.Instance.PopUpTextLanguage(blyat);
+                string[] moneyBackText = { "You got your money back! Lp" + curr, "Duitmu kembali " + curr };
+                Singleton<UIUtilityManager>.Instance.PopUpTextLanguage(moneyBackText);
                 Singleton<AudioManager>.Instance.PlayAudio("cash");
             }
 
