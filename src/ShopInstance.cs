@@ -61,7 +61,7 @@ public class ShopInstance : SceneInstance<ShopInstance>
         FocusObjects[_currentShopTabIndex].SetActive(true);
     }
 
-    private void ChangeItemShown(TextMeshProUGUILanguage[] nameText, TextMeshProUGUI[] priceText, Image[] priceImage)
+    private void ChangeItemShown(TextMeshProUGUILanguage[] nameText, TextMeshProUGUI[] priceText, Image[] iconImage)
     {
         // Always fills exactly three slots. Every tab list and every UI array used here needs at
         // least three entries.
@@ -74,7 +74,7 @@ public class ShopInstance : SceneInstance<ShopInstance>
             // becomes "2.500.000".
             System.Globalization.NumberFormatInfo nfi = new CultureInfo("id-ID", false).NumberFormat;
             priceText[i].text = AllShopItems[_currentShopTabIndex][i].Price.ToString("n0", nfi);
-            priceImage[i].sprite = AllShopItems[_currentShopTabIndex][i].Icon;
+            iconImage[i].sprite = AllShopItems[_currentShopTabIndex][i].Icon;
             _shopBonusBillingUI[i].SetBillingBonus(AllShopItems[_currentShopTabIndex][i].Bonus);
         }
     }
