@@ -83,11 +83,11 @@ public class SavedWallPaintData
     public string appliedPaintID;
 
     /// <summary>
-    /// id is the wall and id2 the paint applied to it.
+    /// wallId is the wall and paintId the paint applied to it.
     /// </summary>
-    public SavedWallPaintData(string id, string id2)
+    public SavedWallPaintData(string wallId, string paintId)
     {
-        wallID = id;
-        appliedPaintID = id2;
+        wallID = wallId;
+        appliedPaintID = paintId;
     }
 }
