@@ -26,7 +26,7 @@ public class PickablesScript : MonoBehaviour
     [SerializeField]
     private bool _isTrash = false;
 
-    private EntityEnumFlag entityEnumFlag;
+    private EntityEnumFlag trashAreaFlag;
 
     public bool IsPartOfSet
     {
@@ -38,7 +38,7 @@ public class PickablesScript : MonoBehaviour
     {
         // Both flags are needed: OnTriggerEnter sets the area flag and OnTriggerStay sets the
         // bool, and OnTriggerExit clears both along with the timer.
-        if (isInTrashArea && entityEnumFlag)
+        if (isInTrashArea && trashAreaFlag)
         {
             timer += Time.deltaTime;
 
@@ -50,7 +50,7 @@ public class PickablesScript : MonoBehaviour
 
                 // Equality, not HasFlag, so an area carrying extra flags gives no reward but the
                 // item is still destroyed.
-                if (entityEnumFlag.EntityEnum == EntityEnum.RecycleArea)
+                if (trashAreaFlag.EntityEnum == EntityEnum.RecycleArea)
                 {
                     SceneInstance<GameManager>.Instance.RecycleItem(Shopitem);
                     EntityEnumFlag itemFlag = GetComponent<EntityEnumFlag>();
@@ -61,7 +61,7 @@ public class PickablesScript : MonoBehaviour
                         Singleton<QuestManager>.Instance.AddQuestProgress("Chapter1-6", 1);
                     }
                 }
-                else if (entityEnumFlag.EntityEnum == EntityEnum.WishingWell)
+                else if (trashAreaFlag.EntityEnum == EntityEnum.WishingWell)
                 {
                     SceneInstance<WishingWellSceneInstance>.Instance.AddPoint(itemToPlace.wishingWellPoint);
                 }
@@ -122,7 +122,7 @@ public class PickablesScript : MonoBehaviour
     {
         if (other.CompareTag("TrashArea"))
         {
-            entityEnumFlag = other.GetComponent<EntityEnumFlag>();
+            trashAreaFlag = other.GetComponent<EntityEnumFlag>();
         }
     }
 
@@ -139,7 +139,7 @@ public class PickablesScript : MonoBehaviour
         if (other.CompareTag("TrashArea"))
         {
             isInTrashArea = false;
-            entityEnumFlag = null;
+            trashAreaFlag = null;
             timer = 0f;
         }
     }
