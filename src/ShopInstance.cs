@@ -147,16 +147,16 @@ public class ShopInstance : SceneInstance<ShopInstance>
         SoldPanel[index].SetActive(true);
     }
 
-    public void PurchaseSpecialItem(int val)
+    public void PurchaseSpecialItem(int index)
     {
         // A successful purchase applies the item, marks it sold, charges the price and records its
         // ID as owned.
-        if (ShopItemUnlockables[val].CheckPurchase(out int returnVal, SceneInstance<GameManager>.Instance.Money))
+        if (ShopItemUnlockables[index].CheckPurchase(out int returnVal, SceneInstance<GameManager>.Instance.Money))
         {
-            ShopItemUnlockables[val].UseItem();
-            SoldPanel[val].SetActive(true);
-            SceneInstance<GameManager>.Instance.Money -= ShopItemUnlockables[val].Price;
-            SaveLoadDataManager.Instance.AddItemOwned(ShopItemUnlockables[val].ItemID);
+            ShopItemUnlockables[index].UseItem();
+            SoldPanel[index].SetActive(true);
+            SceneInstance<GameManager>.Instance.Money -= ShopItemUnlockables[index].Price;
+            SaveLoadDataManager.Instance.AddItemOwned(ShopItemUnlockables[index].ItemID);
             Singleton<AudioManager>.Instance.PlayAudio("cash");
         }
         else
