@@ -6,7 +6,7 @@ public class CheckLayerInLayerMask
     {
         // Unknown names give -1, which no mask holds.
         int layer = LayerMask.NameToLayer(layerName);
-        return layer >= 0 && (layerMask.value & 1 << layer) != 0;
+        return layer >= 0 && CheckLayer(layerMask, layer);
     }
     
     public static bool CheckLayer(LayerMask layerMask, int layer)
